@@ -1,0 +1,6 @@
+namespace App {
+    public interface IAppendable
+    {
+        void Append(string value);
+    }
+}

@@ -1,0 +1,6 @@
+namespace App {
+    public interface IRemovable
+    {
+        void Remove(string value);
+    }
+}

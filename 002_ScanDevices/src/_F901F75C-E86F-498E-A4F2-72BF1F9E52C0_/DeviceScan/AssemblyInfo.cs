@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Markers
+{
+  public class AssemblyInfoAttribute: Attribute
+  {
+    public AssemblyInfoAttribute(string str)
+    {
+    }
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+using VFC.CommInterfaces;
+using VFC.Serial;
+using VFC.CommUtils;
+
+namespace DeviceScan
+{
+    public delegate void ThrowExceptionDelegate(Exception exception);
+}

@@ -1,0 +1,6 @@
+namespace App.Integrity {
+    public class AssemblyInfoAttribute : System.Attribute {
+        public AssemblyInfoAttribute(string str) {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace App
+{
+    public enum Priority
+    {
+        Low,
+        Normal,
+        High,
+        Critical
+    }
+}

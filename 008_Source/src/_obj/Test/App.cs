@@ -1,0 +1,544 @@
+namespace App
+{
+    public partial class AppStartup : System.Windows.Application
+    {
+        private const string XamlConfigurationFileName = "appconf.xaml";
+        private const string BinaryConfigurationFileName = "appconf.bin";
+        private string configurationFileName;
+        private bool processArguments;
+        private System.Windows.SplashScreen splashScreen;
+        private static string copyright;
+        private static System.Collections.Generic.List<string> temporaryFiles;
+
+        public AppStartup()
+        {
+            this.configurationFileName = string.Empty;
+            this.processArguments = true;
+        }
+
+        public System.Windows.SplashScreen Splash
+        {
+            get
+            {
+                return this.splashScreen;
+            }
+
+            private set
+            {
+                this.splashScreen = value;
+            }
+        }
+        private static int exitCode = 3;
+
+        private static System.Collections.Generic.List<string> cachedFileList = new System.Collections.Generic.List<string>();
+
+        private static string settingsFilePath = string.Concat(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), @"DRAVEVIO\ServiceUtility3\Settings.xml");
+
+        private static SettingsManager settingsManager = new SettingsManager();
+        private static LocalizationManager localizationManager = new LocalizationManager();
+
+        private void App_Startup(object sender, System.Windows.StartupEventArgs e)
+        {
+            AppStartup.TemporaryFiles = new System.Collections.Generic.List<string>();
+
+            if(System.IO.File.Exists(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, BinaryConfigurationFileName)))
+            {
+                this.configurationFileName = BinaryConfigurationFileName;
+            }
+            else if(System.IO.File.Exists(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, XamlConfigurationFileName)))
+            {
+                this.configurationFileName = XamlConfigurationFileName;
+            }
+            else
+            {
+                this.configurationFileName = string.Empty;
+            }
+
+            Localizer.Initialize();
+            for (int i = 0; i < e.Args.Length; i++)
+            {
+                if(string.Equals(e.Args[i].ToLower(), "/t"))
+                {
+                    System.Windows.MessageBox.Show(string.Concat(AppStartup.GetProductName(), StringLookup.GetString(289), AppStartup.GetFileVersion()));
+                    System.Environment.Exit(0);
+                }
+
+                AppStartup.cachedFileList.Add(e.Args[i]);
+            }
+
+            if (!this.HasDebugFlag)
+            {
+                this.Splash = new System.Windows.SplashScreen(StringLookup.GetString(310));
+                this.Splash.Show(true);
+            }
+
+			// Replace the placeholders of the settings path with the company and product name.
+			if(AppStartup.GetCompanyName() != string.Empty)
+			{
+				AppStartup.settingsFilePath = AppStartup.settingsFilePath.Replace(StringLookup.GetString(331), AppStartup.GetCompanyName());
+			}
+
+			if(AppStartup.GetProductName() != string.Empty)
+			{
+				AppStartup.settingsFilePath = AppStartup.settingsFilePath.Replace(StringLookup.GetString(348), AppStartup.GetProductName());
+			}
+
+			bool hasLoadFiles = (AppStartup.settingsManager.LoadSettings(AppStartup.settingsFilePath) == true);
+			this.LoadApplicationResources();
+
+			// Add the devices to communicate with.
+			this.RegisterDeviceIdentifications();
+
+			if(hasLoadFiles == true)
+			{
+				this.ApplyDebugMode();
+			}
+
+            this.ApplyResourceSettings();
+
+            if(!this.HasDebugFlag)
+            {
+                AppLog.LogStartup();
+            }
+
+			// Extract the default configuration to the given directory and exit.
+			if(this.processArguments)
+			{
+				for(int i = 0; i < AppStartup.CachedFileList.Count; i++)
+				{
+					if(string.Equals(AppStartup.CachedFileList[i].ToLowerInvariant(), StringLookup.GetString(367)))
+					{
+						if(AppStartup.CachedFileList.Count > (i + 1))
+						{
+							string targetDirectory = AppStartup.CachedFileList[i + 1];
+							if(this.ExtractConfiguration(targetDirectory))
+							{
+								this.LoadSettingsFile();
+								System.Environment.Exit(0);
+							}
+						}
+					}
+				}
+			}
+
+			try
+			{
+				AppStartup.localizationManager.Initialize();
+			}
+			catch(System.Exception ex)
+			{
+				Logger.LogError(new LogEntry(string.Concat(Localizer.Translate("Failed to process hardware.xml."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
+			}
+			
+			try
+			{
+				AppStartup.Copyright = (string)System.Windows.Application.Current.Resources["Title"];
+				AppStartup.ExitCode = (int)System.Windows.Application.Current.Resources["WindowHeight"];
+			}
+			catch(System.Exception ex)
+			{
+				Logger.LogWarning(new LogEntry(string.Concat(Localizer.Translate("Failed to assign Title or WindowHeight."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+			}
+        }
+        
+
+
+        private void Application_Exit(object sender, System.Windows.ExitEventArgs e)
+        {
+			this.DeleteTemporaryFiles();
+			
+			bool hasDataInSettingsFile = AppStartup.settingsManager.SaveSettings(AppStartup.settingsFilePath);
+			AppLog.RotateLog();
+			e.ApplicationExitCode = AppStartup.exitCode;
+        }
+        private void DeleteTemporaryFiles()
+        {
+			foreach(string fileName in AppStartup.TemporaryFiles)
+			{
+				try
+				{
+					System.IO.File.Delete(fileName);
+				}
+				catch(System.Exception)
+				{
+					// Do nothing.
+				}
+			}
+		}
+
+
+
+		private void RegisterDeviceIdentifications()
+		{
+			System.Array deviceIdentifications = (System.Array)this.Resources[StringLookup.GetString(462)];
+			if(deviceIdentifications != null)
+			{
+				foreach(DeviceScan.DeviceIdentification di in deviceIdentifications)
+				{
+					DeviceScan.DeviceManager.DeviceIdentifications.Add(di);
+				}
+			}
+		}
+
+        private void ApplyDebugMode()
+        {
+			object debugMode = null;
+
+			debugMode = this.Resources["DebugMode"];
+
+			if(debugMode != null)
+			{
+				AppStartup.settingsManager.Options.GeneralOptions.DebugMode = debugMode.ToString();
+			}
+        }
+		public string GetGeneralOptionsText()
+		{
+			object debugMode = null;
+
+			debugMode = this.Resources["DebugMode"];
+
+			if(debugMode != null)
+			{
+				return debugMode.ToString();
+			}
+
+			return "";
+		}
+
+		private void ApplyResourceSettings()
+		{
+			object resourceDeviceResponsiveTimeout = null;
+			resourceDeviceResponsiveTimeout = this.Resources["DeviceResponsiveTimeout"];
+
+			ushort newDeviceResponsiveTimeout = default(ushort);
+			if (resourceDeviceResponsiveTimeout != null)
+			{
+                if (ushort.TryParse(resourceDeviceResponsiveTimeout.ToString(), out newDeviceResponsiveTimeout))
+                {
+                    DeviceScan.DeviceManager.DeviceResponsiveTimeout = newDeviceResponsiveTimeout;
+                }
+			}
+
+			resourceDeviceResponsiveTimeout = this.Resources["DeviceInactiveRemovalLimit"];
+			if (resourceDeviceResponsiveTimeout != null)
+			{
+				DeviceScan.DeviceManager.DeviceInactiveRemovalLimit = resourceDeviceResponsiveTimeout.ToString();
+			}
+
+			resourceDeviceResponsiveTimeout = this.Resources[StringLookup.GetString(564)];
+			if (resourceDeviceResponsiveTimeout != null)
+			{
+				AppStartup.settingsManager.Options.GeneralOptions.StatusVisibility = (System.Windows.Visibility)System.Enum.Parse(typeof(System.Windows.Visibility), resourceDeviceResponsiveTimeout.ToString());
+			}
+		}
+        /// <summary>
+        /// Attempt to load the application resource configuration from the external file.
+        /// </summary>
+        private void LoadApplicationResources()
+        {
+            try
+            {
+                this.Resources.Clear();
+
+				// Apply the default resource dictionary for the stylesheet.
+				System.IO.Stream resourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringLookup.GetString(615));
+				System.Windows.ResourceDictionary resourceDictionary = (System.Windows.ResourceDictionary)System.Windows.Markup.XamlReader.Load(resourceStream);
+				this.Resources.MergedDictionaries.Add(resourceDictionary);
+            
+                if(!string.Equals(this.configurationFileName, string.Empty))
+                {
+                    if(System.IO.File.Exists(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, this.configurationFileName)))
+                    {
+						this.processArguments = true;
+
+						System.Xml.XmlReader configurationReader = null;
+						if(string.Equals(this.configurationFileName, XamlConfigurationFileName))
+						{
+							if(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate == null)
+							{
+								throw new System.Exception(StringLookup.GetString(666));
+							}
+							if(string.Equals(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate, string.Empty))
+							{
+								throw new System.Exception(StringLookup.GetString(666));
+							}
+
+							// Check the age of the configuration file.
+							System.DateTime now = System.DateTime.Now;
+							System.DateTime datFileDateCreated = default(System.DateTime);
+							if(!System.DateTime.TryParse(StringEncoder.Transform(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate), out datFileDateCreated))
+							{
+								throw new System.Exception(Localizer.Translate("appconf.bin GeneralOptions does not contain DateTime."));
+							}
+
+							if(System.DateTime.Compare(now, datFileDateCreated) < 0)
+							{
+								throw new System.Exception(Localizer.Translate("appconf.bin is too old."));
+							}
+
+							System.TimeSpan datFileAge = (now - datFileDateCreated);
+
+							if(datFileAge.Days >= 7)
+							{
+								throw new System.Exception(Localizer.Translate("appconf.bin is too old."));
+							}
+
+							configurationReader = System.Xml.XmlReader.Create(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, this.configurationFileName));
+						}
+						else if(string.Equals(this.configurationFileName, BinaryConfigurationFileName))
+						{
+							string optimizedConfigurationFilename = StringLookup.GetString(880);
+							XmlFileReader hardwareOptimizer = new XmlFileReader(StringEncoder.Transform(optimizedConfigurationFilename));
+							configurationReader = System.Xml.XmlReader.Create(hardwareOptimizer.Read(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, this.configurationFileName)));
+
+							hardwareOptimizer.Close();
+						}
+						else
+						{
+							throw new System.Exception(string.Concat(this.configurationFileName, "Unknown extension of application resource configuration file. - "));
+						}
+
+						System.Windows.ResourceDictionary configurationDictionary = (System.Windows.ResourceDictionary)System.Windows.Markup.XamlReader.Load(configurationReader);
+						this.Resources.MergedDictionaries.Add(configurationDictionary);
+                    }
+                }
+
+				System.IO.Stream resourceStreamTwo = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringLookup.GetString(974));
+				System.Windows.ResourceDictionary resourceDictionaryTwo = (System.Windows.ResourceDictionary)System.Windows.Markup.XamlReader.Load(resourceStreamTwo);
+				this.Resources.MergedDictionaries.Add(resourceDictionaryTwo);
+            }
+            catch(System.Exception ex)
+            {
+                Logger.LogWarning(new LogEntry(string.Concat(Localizer.Translate("Failed to load the configuration file.").Replace("Message", this.configurationFileName), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+            }
+        }
+
+
+        private bool ExtractConfiguration(string targetDirectory)
+        {
+            string fullPath = System.IO.Path.Combine(targetDirectory, XamlConfigurationFileName);
+
+            try
+            {
+                System.IO.Stream sourceDataStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringLookup.GetString(615));
+                if (sourceDataStream != null)
+                {
+                    using (System.IO.FileStream destinationFileStream = System.IO.File.Create(fullPath))
+                    {
+                        byte[] bytes = new byte[sourceDataStream.Length];
+
+                        int bytesRead = sourceDataStream.Read(bytes, 0, (int)sourceDataStream.Length);
+
+                        destinationFileStream.Write(bytes, 0, (int)sourceDataStream.Length);
+
+                        if (AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate == null)
+                            AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate = StringEncoder.Transform(System.DateTime.Now.ToString());
+                    }
+
+                    sourceDataStream.Close();
+                }
+            }
+            catch (System.IO.IOException ex)
+            {
+                Logger.LogWarning(
+                    new LogEntry(
+                        string.Concat(
+                            Localizer.Translate("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
+                            Localizer.TranslateDetails(ExceptionFormatter.Format(ex))),
+                        LogEntry.EventType.Warning));
+
+                return false;
+            }
+
+            return true;
+        }
+
+        public void LoadSettingsFile()
+        {
+            bool success = AppStartup.settingsManager.SaveSettings(AppStartup.settingsFilePath);
+        }
+
+        public void ValidateSettingsFile()
+        {
+            bool success = AppStartup.settingsManager.LoadSettings(AppStartup.settingsFilePath);
+        }
+
+        public static string BuildLogPath()
+        {
+            string appNameSetting = string.Concat(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), StringLookup.GetString(1064));
+
+            if (AppStartup.GetCompanyName() != string.Empty)
+            {
+                appNameSetting = appNameSetting.Replace(StringLookup.GetString(331), AppStartup.GetCompanyName());
+            }
+
+            if (AppStartup.GetProductName() != string.Empty)
+            {
+                appNameSetting = appNameSetting.Replace(StringLookup.GetString(348), AppStartup.GetProductName());
+            }
+            return appNameSetting;
+        }
+
+        public static string GetCompanyName()
+        {
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
+
+            string currentVersionSignerName = string.Empty;
+
+            object[] assemblyCompanyAttributes = assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyCompanyAttribute), false);
+            if(assemblyCompanyAttributes != null)
+            {
+                if (assemblyCompanyAttributes.Length > 0)
+                {
+                    System.Reflection.AssemblyCompanyAttribute assemblyCompany = assemblyCompanyAttributes[0] as System.Reflection.AssemblyCompanyAttribute;
+
+                    if (assemblyCompany != null)
+                        currentVersionSignerName = assemblyCompany.Company;
+                }
+            }
+            return currentVersionSignerName;
+        }
+
+        public static string GetProductName()
+        {
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
+
+            string productName = string.Empty;
+
+            object[] assemblyTitleAttributes = assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyProductAttribute), false);
+            if(assemblyTitleAttributes != null)
+            {
+                if (assemblyTitleAttributes.Length > 0)
+                {
+                    System.Reflection.AssemblyProductAttribute assemblyTitle = assemblyTitleAttributes[0] as System.Reflection.AssemblyProductAttribute;
+
+                    if (assemblyTitle != null)
+                        productName = assemblyTitle.Product;
+                }
+            }
+            return productName;
+        }
+
+        public static string GetFileVersion()
+        {
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
+
+            string productName = string.Empty;
+
+            object[] assemblyFileVersionAttributes = assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), false);
+            if(assemblyFileVersionAttributes != null)
+            {
+                if (assemblyFileVersionAttributes.Length > 0)
+                {
+                    System.Reflection.AssemblyFileVersionAttribute assemblyFileVersionAttribute = assemblyFileVersionAttributes[0] as System.Reflection.AssemblyFileVersionAttribute;
+
+                    if (assemblyFileVersionAttribute != null)
+                        productName = assemblyFileVersionAttribute.Version;
+                }
+            }
+            return productName;
+        }
+
+        public static string Copyright
+        {
+            get
+            {
+                return AppStartup.copyright;
+            }
+
+            set
+            {
+                AppStartup.copyright = value;
+            }
+        }
+
+        public bool HasDebugFlag
+        {
+            get
+            {
+                foreach (string file in AppStartup.CachedFileList)
+                {
+                    if (string.Equals(file.ToLowerInvariant(), "sut.config"))
+                    {
+                        return true;
+                    }
+                }
+
+                return false;
+            }
+        }
+
+        public static System.Collections.Generic.List<string> CachedFileList
+        {
+            get
+            {
+                return AppStartup.cachedFileList;
+            }
+        }
+
+        public static bool IsDebugEnabled
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(AppStartup.CurrentOptions.DebugOptions))
+                {
+                    return false;
+                }
+
+                foreach (string file in AppStartup.cachedFileList)
+                {
+                    if (file.ToLower().StartsWith(StringLookup.GetString(1118)))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+			}
+        }
+
+        public static SUT.Settings.Options CurrentOptions
+        {
+            get
+            {
+                return AppStartup.settingsManager.Options;
+            }
+        }
+
+        public static LocalizationManager BootstrapperInstance
+		{
+			get
+			{
+				return AppStartup.localizationManager;
+			}
+		}
+
+		public static int ExitCode
+		{
+			set
+			{
+				AppStartup.exitCode = value;
+			}
+		}
+
+        public static string LogFilePath
+        {
+            get
+            {
+                return AppStartup.settingsFilePath;
+            }
+        }
+
+        public static System.Collections.Generic.List<string> TemporaryFiles
+        {
+            get
+            {
+                return AppStartup.temporaryFiles;
+            }
+
+            set
+            {
+                AppStartup.temporaryFiles = value;
+            }
+        }        
+    }
+}

@@ -1,0 +1,6 @@
+namespace CommUtils
+{
+    public class ErrorCodes
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace App
+{
+  public class Marker
+    {
+    public Marker()
+        {
+        }
+    }
+}

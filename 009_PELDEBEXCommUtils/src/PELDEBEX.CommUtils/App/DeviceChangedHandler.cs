@@ -1,0 +1,4 @@
+namespace App
+{
+    public delegate void DeviceChangedHandler(object sender, FrameEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace App
+{
+    public enum StatusCode
+    {
+        Idle = 0,
+        Ready = 1,
+        Busy = 2,
+        Failed = 3,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Protocol
+{
+	public class AssemblyInfoAttribute : Attribute
+	{
+		public AssemblyInfoAttribute(string str)
+		{
+		}
+	}
+}
