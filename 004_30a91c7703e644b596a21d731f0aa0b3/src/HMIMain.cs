@@ -248,7 +248,7 @@ namespace HMI
 
     private Thread m_transmitterThread;                                //!< Transmitter thread
 
-    private ChecksumCalc m_checksumCalc;                               //!< Checksum calculator
+    private App.ChecksumCalculator m_checksumCalc;                               //!< Checksum calculator
 
 
 
@@ -323,6 +323,7 @@ namespace HMI
     private int m_twoBitReceiveCounter;					                       //!< Received message twoBitCounter
 
     private bool m_forceOnline=false;
+    private volatile bool m_closed = false;                            //!< Set by Close, ends the receiver and transmitter threads
 
     #endregion
 
@@ -376,7 +377,7 @@ namespace HMI
 
       m_CommLink = CommunicationLink;
 
-      m_checksumCalc = new ChecksumCalc();
+      m_checksumCalc = new App.ChecksumCalculator();
 
       m_messageService = new HMIMessageService(m_maxBlockDataSize);
 
@@ -405,12 +406,14 @@ namespace HMI
       m_receiverThread = new Thread(ReceiverThread);
 
       m_receiverThread.Name = "HMIReceiver";
+      m_receiverThread.IsBackground = true;
 
 
 
       m_transmitterThread = new Thread(TransmitterThread);
 
       m_transmitterThread.Name = "HMITransmitter";
+      m_transmitterThread.IsBackground = true;
 
 
 
@@ -448,13 +451,9 @@ namespace HMI
 
     {
 
-      if (m_receiverThread.ThreadState != ThreadState.Aborted)
-
-        m_receiverThread.Abort();
-
-      if (m_transmitterThread.ThreadState != ThreadState.Aborted)
-
-        m_transmitterThread.Abort();
+      // Thread.Abort is not supported on .NET: the threads end their loops
+      m_closed = true;
+      m_HMItimer.Dispose();
 
       m_CommLink.ClosePort();
 
@@ -497,13 +496,13 @@ namespace HMI
 
         Thread.Sleep(1);
 
-      } while ((m_lastReceivedFrame != (int)HMIFrameType.NullNXFrame && m_lastReceivedFrame != (int)HMIFrameType.NullMFrame && m_nullRequired));
+      } while ((m_lastReceivedFrame != (int)HMIFrameTypes.NULL_NX && m_lastReceivedFrame != (int)HMIFrameTypes.NULL_M && m_nullRequired));
 
 
 
       // Simulate null-message reception, if guessed is already were guessed
 
-      if (m_lastReceivedFrame == (int)HMIFrameType.NullNXFrame && m_nullRequired)
+      if (m_lastReceivedFrame == (int)HMIFrameTypes.NULL_NX && m_nullRequired)
 
       {
 
@@ -513,7 +512,7 @@ namespace HMI
 
       }
 
-      else if (m_lastReceivedFrame == (int)HMIFrameType.NullMFrame && m_nullRequired)
+      else if (m_lastReceivedFrame == (int)HMIFrameTypes.NULL_M && m_nullRequired)
 
       {
 
@@ -561,7 +560,7 @@ namespace HMI
 
 
 
-        GenerateAndSend((int)HMIFrameType.NullMFrame);
+        GenerateAndSend((int)HMIFrameTypes.NULL_M);
 
 
 
@@ -581,7 +580,7 @@ namespace HMI
 
 
 
-        GenerateAndSend((int)HMIFrameType.NullNXFrame);
+        GenerateAndSend((int)HMIFrameTypes.NULL_NX);
 
 
 
@@ -682,9 +681,9 @@ namespace HMI
 
 
           if (m_connectedDriveType == (int)PlatformType.M)
-            GenerateAndSend((int)HMIFrameType.NullMFrame);
+            GenerateAndSend((int)HMIFrameTypes.NULL_M);
           else if (m_connectedDriveType == (int)PlatformType.NX)
-            GenerateAndSend((int)HMIFrameType.NullNXFrame);
+            GenerateAndSend((int)HMIFrameTypes.NULL_NX);
 
         }
 
@@ -731,7 +730,7 @@ namespace HMI
 
       //Infinite loop
 
-      while (true)
+      while (!m_closed)
 
       {
 
@@ -796,7 +795,7 @@ namespace HMI
 
             //Waiting until the drive jumps online
 
-            while (m_lastReceivedFrame == 0 && !m_forceOnline)
+            while (m_lastReceivedFrame == 0 && !m_forceOnline && !m_closed)
             {
               Thread.Sleep(1);
             }
@@ -923,7 +922,7 @@ namespace HMI
 
                   //ACK timeout occurs or NAK has received
 
-                  if ((m_lastReceivedFrame == (int)HMIFrameType.NakFrame) || (m_ACKCounter >= m_ACKTimeout))
+                  if ((m_lastReceivedFrame == (int)HMIFrameTypes.NAK) || (m_ACKCounter >= m_ACKTimeout))
 
                   {
 
@@ -1072,7 +1071,7 @@ namespace HMI
 
       //Infinite loop
 
-      while (true)
+      while (!m_closed)
 
       {
 
@@ -1160,7 +1159,7 @@ namespace HMI
 
             // Check that a valid frame is in the memory
 
-            if (retVal == (int)ParseStatus.Success)
+            if (retVal == (int)HMIFrameParserCodes.FrameComplete)
 
             {
 
@@ -1172,11 +1171,11 @@ namespace HMI
 
             }
 
-            else if (retVal == (int)ParseStatus.WrongChecksum)
+            else if (retVal == (int)HMIFrameParserCodes.FrameError)
 
             {
 
-              FrameReceived(null, (int)HMIFrameType.Unknown);
+              FrameReceived(null, (int)HMIFrameTypes.UNKNOWN);
 
             }
 
@@ -1262,7 +1261,7 @@ namespace HMI
 
         // Check if NULL-M received
 
-        if (frameType == (int)HMIFrameType.NullMFrame)
+        if (frameType == (int)HMIFrameTypes.NULL_M)
 
         {
 
@@ -1512,7 +1511,7 @@ namespace HMI
 
       //Though drive reond to null message with ACK
 
-      if (frameType != (int)HMIFrameType.Unknown)
+      if (frameType != (int)HMIFrameTypes.UNKNOWN)
 
       {
 
@@ -1530,7 +1529,7 @@ namespace HMI
 
       {
 
-        case (int)HMIFrameType.AckFrame:
+        case (int)HMIFrameTypes.ACK:
 
           m_DiagnosticCounters[(int)DiagnosticCounter.ACKsReceived]++;
 
@@ -1540,7 +1539,7 @@ namespace HMI
 
 
 
-        case (int)HMIFrameType.NakFrame:
+        case (int)HMIFrameTypes.NAK:
 
 
 
@@ -1554,13 +1553,13 @@ namespace HMI
 
 
 
-        case (int)HMIFrameType.FirstFrame:
+        case (int)HMIFrameTypes.BLOCK:
 
           if (m_checksumCalc.TestChecksum(messageFrame))
 
           {
 
-            GenerateAndSend((int)HMIFrameType.AckFrame);
+            GenerateAndSend((int)HMIFrameTypes.ACK);
 
             if (Check2bitCounter(ref messageFrame, frameType))
 
@@ -1578,19 +1577,19 @@ namespace HMI
 
           else
 
-            GenerateAndSend((int)HMIFrameType.NakFrame);
+            GenerateAndSend((int)HMIFrameTypes.NAK);
 
           break;
 
 
 
-        case (int)HMIFrameType.LastFrame:
+        case (int)HMIFrameTypes.LAST_BLOCK:
 
           if (m_checksumCalc.TestChecksum(messageFrame))
 
           {
 
-            GenerateAndSend((int)HMIFrameType.AckFrame);
+            GenerateAndSend((int)HMIFrameTypes.ACK);
 
             if (Check2bitCounter(ref messageFrame, frameType))
 
@@ -1646,19 +1645,19 @@ namespace HMI
 
           else
 
-            GenerateAndSend((int)HMIFrameType.NakFrame);
+            GenerateAndSend((int)HMIFrameTypes.NAK);
 
           break;
 
 
 
-        case (int)HMIFrameType.NullMFrame:
+        case (int)HMIFrameTypes.NULL_M:
 
           Check2bitCounter(ref messageFrame, frameType);
 
           m_DiagnosticCounters[(int)DiagnosticCounter.NullMReceived]++;
 
-          GenerateAndSend((int)HMIFrameType.AckFrame);
+          GenerateAndSend((int)HMIFrameTypes.ACK);
 
 
 
@@ -1668,19 +1667,19 @@ namespace HMI
 
 
 
-        case (int)HMIFrameType.NullNXFrame:
+        case (int)HMIFrameTypes.NULL_NX:
 
           Check2bitCounter(ref messageFrame, frameType);
 
           m_DiagnosticCounters[(int)DiagnosticCounter.NullNXReceived]++;
 
-          GenerateAndSend((int)HMIFrameType.AckFrame);
+          GenerateAndSend((int)HMIFrameTypes.ACK);
 
           break;
 
 
 
-        case (int)HMIFrameType.Unknown:
+        case (int)HMIFrameTypes.UNKNOWN:
 
           m_unknownMessagesReceived++;
 
@@ -1688,7 +1687,7 @@ namespace HMI
 
             //Send NAK to the injured message
 
-            GenerateAndSend((int)HMIFrameType.NakFrame);
+            GenerateAndSend((int)HMIFrameTypes.NAK);
 
           break;
 
@@ -1722,7 +1721,7 @@ namespace HMI
 
       {
 
-        case (int)HMIFrameType.NullMFrame:
+        case (int)HMIFrameTypes.NULL_M:
           if (m_nullMessageSendingOn)
           {
             transmitMessage.DataField = m_messageService.GenerateNullMMessage();
@@ -1734,7 +1733,7 @@ namespace HMI
 
 
 
-        case (int)HMIFrameType.NullNXFrame:
+        case (int)HMIFrameTypes.NULL_NX:
           if (m_nullMessageSendingOn)
           {
             transmitMessage.DataField = m_messageService.GenerateNullNXMessage();
@@ -1745,7 +1744,7 @@ namespace HMI
 
 
 
-        case (int)HMIFrameType.AckFrame:
+        case (int)HMIFrameTypes.ACK:
           if (m_ACKon)
           {
             m_DiagnosticCounters[(int)DiagnosticCounter.ACKsSent] += 1;
@@ -1764,7 +1763,7 @@ namespace HMI
           break;
 
 
-        case (int)HMIFrameType.NakFrame:
+        case (int)HMIFrameTypes.NAK:
           if (m_ACKon)
           {
             m_DiagnosticCounters[(int)DiagnosticCounter.NAKsSent]++;
@@ -1877,7 +1876,7 @@ namespace HMI
 
 
 
-        outMessage.Type = (int)HMIMessageType.SendReceive;
+        outMessage.Type = (int)HMIMessageTypes.HMIMSG_READ;
 
         m_sendReceiveCounter = 0;
 
@@ -1969,7 +1968,7 @@ namespace HMI
 
 
 
-        outMessage.Type = (int)HMIMessageType.WriteWithResponse;
+        outMessage.Type = (int)HMIMessageTypes.HMIMSG_WRITE_WITH_RESPONSE;
 
         m_sendReceiveCounter = 0;
 
@@ -2053,7 +2052,7 @@ namespace HMI
 
       {
 
-        outMessage.Type = (int)HMIMessageType.Write;
+        outMessage.Type = (int)HMIMessageTypes.HMIMSG_WRITE;
 
         int retVal = SendMessage(outMessage);
 

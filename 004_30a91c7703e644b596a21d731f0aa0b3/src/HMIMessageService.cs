@@ -24,7 +24,7 @@ namespace HMI
         private bool m_2bitCounterOn = true;
         private byte m_twoBitSendCounter = 0;
 
-        private ChecksumCalc ChecksumCalculator = new ChecksumCalc();
+        private App.ChecksumCalculator ChecksumCalculator = new App.ChecksumCalculator();
 
         #region Public Methods
 
@@ -122,7 +122,7 @@ namespace HMI
                         checksumCalcArray.Length - 2);
 
                     Add2bitCounter(ref checksumCalcArray);
-                    checksum = ChecksumCalculator.CalculateChecksum(checksumCalcArray);
+                    checksum = ChecksumCalculator.ComputeChecksum(checksumCalcArray, (uint)checksumCalcArray.Length);
 
                     checksumCalcArray = AddExtraDLEs(checksumCalcArray);
                     hmiFrame = new byte[checksumCalcArray.Length + 5];
@@ -158,7 +158,7 @@ namespace HMI
                         lastBlockBytes.Length - 2);
 
                     Add2bitCounter(ref lastBlockBytes);
-                    checksum = ChecksumCalculator.CalculateChecksum(lastBlockBytes);
+                    checksum = ChecksumCalculator.ComputeChecksum(lastBlockBytes, (uint)lastBlockBytes.Length);
 
                     lastBlockBytes = AddExtraDLEs(lastBlockBytes);
                     hmicomplete = new byte[lastBlockBytes.Length + 5];
@@ -515,7 +515,7 @@ namespace HMI
         {
             uint countDLEs = 0;
 
-            for (int i = 4; i < inArray.Length - 3; i++)
+            for (int i = 2; i < inArray.Length - 3; i++)
             {
                 if (inArray[i] == (byte)HMISpecificCharacters.DLE)
                 {
@@ -541,7 +541,7 @@ namespace HMI
                 {
                     outArray[outIndex++] = inArray[i];
 
-                    if (i < 4 && i >= inArray.Length - 3)
+                    if (i < 2 || i >= inArray.Length - 3)
                         continue;
 
                     if (inArray[i] == (byte)HMISpecificCharacters.DLE)
@@ -616,7 +616,7 @@ namespace HMI
             msg[2] = 0x00;
 
             Add2bitCounter(ref msg);
-            checksum = ChecksumCalculator.CalculateChecksum(msg);
+            checksum = ChecksumCalculator.ComputeChecksum(msg, (uint)msg.Length);
 
             frame[0] = (byte)(HMISpecificCharacters.DLE);
             frame[1] = (byte)(HMISpecificCharacters.STX);
@@ -646,7 +646,7 @@ namespace HMI
             msg[0] = 0x80;
             msg[1] = 0x00;
 
-            checksum = ChecksumCalculator.CalculateChecksum(msg);
+            checksum = ChecksumCalculator.ComputeChecksum(msg, (uint)msg.Length);
 
             frame[0] = (byte)(HMISpecificCharacters.DLE);
             frame[1] = (byte)(HMISpecificCharacters.STX);

@@ -1,5 +1,5 @@
 using System;
-using PELDEBEX.CommInterfaces.BufferInterfaces;
+using CommInterfaces.BufferInterfaces;
 
 namespace CommUtils
 {

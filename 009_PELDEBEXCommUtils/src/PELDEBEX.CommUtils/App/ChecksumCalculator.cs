@@ -16,5 +16,13 @@ namespace App
 
             return uRval;
         }
+
+        // Frame: DLE STX type object data DLE ETX checksum, checked over type..last data byte
+        public bool TestChecksum(byte[] frame)
+        {
+            byte[] data = new byte[frame.Length - 5];
+            Array.Copy(frame, 2, data, 0, data.Length);
+            return ComputeChecksum(data, (UInt32)data.Length) == frame[frame.Length - 1];
+        }
     }
 }

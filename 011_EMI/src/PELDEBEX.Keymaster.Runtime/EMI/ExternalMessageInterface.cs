@@ -6,6 +6,7 @@ using System.Text;
 
 using CommInterfaces;
 using CommUtils;
+using CommunicationMessage = HMI.HMIMessage;
 
 namespace EMI
 {

@@ -44,11 +44,7 @@ namespace TcpIp
             m_DataReceivedEvents = new List<EventHandler>();
             m_ErrorReceivedEvent = new List<EventHandler>();
             m_ErrorInfoEvents = new List<ErrorEventDelegate>();
-            if (m_ReveiveThread != null)
-            {
-                m_ReveiveThread.Abort();
-            }
-
+            // The receiver thread ends when the stream is closed (Thread.Abort is not supported on .NET)
             if (m_Stream != null)
             {
                 m_Stream.Close();
