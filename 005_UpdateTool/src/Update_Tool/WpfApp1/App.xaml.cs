@@ -67,7 +67,7 @@ namespace App.Setup
         {
             string ecentialApplicationSettings = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
             DirectoryInfo d = new DirectoryInfo(ecentialApplicationSettings);
-            string appName = d.ToString();
+            string appName = d.Name;
             bool fc;
 
 
@@ -120,7 +120,7 @@ namespace App.Setup
             {
                 System.IO.Stream resFilestream = exeAssembly.GetManifestResourceStream(resourceName);
                 byte[] ba = AssemblyKeyLoader.DecryptPayload(0, resFilestream);
-                return Assembly.ReflectionOnlyLoad(ba);
+                return Assembly.Load(ba);
             }
             return null;
         }

@@ -20,7 +20,7 @@ namespace App.Setup
             try
             {
                 updateList = new UpdateRegistry(listPath);
-                scanPath = AppDomain.CurrentDomain.BaseDirectory + ".xml";
+                scanPath = AppDomain.CurrentDomain.BaseDirectory + "Resources" + Path.DirectorySeparatorChar;
             }
             catch (Exception ex)
             {
@@ -35,7 +35,7 @@ namespace App.Setup
                 FileInfo[] Files = d.GetFiles("*.*");
                 for (int i = 0; i < Files.Length; i = i + 1)
                 {
-                    string fileInfo = Files[i].ToString();
+                    string fileInfo = Files[i].Name;
                     string fileName = fileInfo.Substring(0, fileInfo.IndexOf("."));
                     string path = scanPath + fileInfo;
 
@@ -174,6 +174,20 @@ namespace App.Setup
             {
                 throw new Exception("GetupdateNewVersion error: " + ex.Message);
             }
+        }
+        /// <summary>
+        /// Bind the selected file to the window once it is shown (the scan at startup runs before the window exists)
+        /// </summary>
+        public void StartPrimaryThread()
+        {
+            Reload();
+        }
+        /// <summary>
+        /// Text named by a key of SR in the selected strings file
+        /// </summary>
+        public string GetString(string name)
+        {
+            return GetXmlValue(string.Concat("/*/", name, "/text()"));
         }
         public string GetSettingValue(string fileExtension)
         {

@@ -283,7 +283,7 @@ namespace App.Setup
             }
 
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("Window1.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("SetupWindow.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
