@@ -1,5 +1,4 @@
 using System;
-using PELDEBEX.CommInterfaces;
 
 namespace CommUtils
 {
@@ -12,6 +11,7 @@ namespace CommUtils
 
         // for messages
         private static string m_sMessage = string.Empty;
+        private static readonly object m_messageLock = new object();
 
         //for progressbar values
         private static double m_dValue = 0.0f;
@@ -27,7 +27,7 @@ namespace CommUtils
         //------------------------
         public static void SetMessage(string message)
         {
-            lock (m_sMessage)
+            lock (m_messageLock)
             {
                 m_sMessage = message;
             }
@@ -35,7 +35,7 @@ namespace CommUtils
 
         public static string GetMessage()
         {
-            lock (m_sMessage)
+            lock (m_messageLock)
             {
                 return m_sMessage;
             }

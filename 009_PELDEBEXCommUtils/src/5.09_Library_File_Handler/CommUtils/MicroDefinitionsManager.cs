@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace CommUtils
 {
-    public static class MicroDefinitionsManager
+    public class MicroDefinitionsManager
     {
-        private static List<MicroDefinition> MicroParameterDefinitions = new List<MicroDefinition>();
-        private static List<MicroDefinition> MicroUnitDefinitions = new List<MicroDefinition>();
-        private static List<MicroDefinition> MicroToolTipDefinitions = new List<MicroDefinition>();
-        private static List<MicroDefinition> MicroGroupDefinitions = new List<MicroDefinition>();
+        private List<MicroDefinition> MicroParameterDefinitions = new List<MicroDefinition>();
+        private List<MicroDefinition> MicroUnitDefinitions = new List<MicroDefinition>();
+        private List<MicroDefinition> MicroToolTipDefinitions = new List<MicroDefinition>();
+        private List<MicroDefinition> MicroGroupDefinitions = new List<MicroDefinition>();
 
         // Parameter definitions
         /// <summary>
@@ -16,7 +16,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">Definition ID number.</param>
         /// <param name="text">Definition text.</param>
-        public static void AddParameterDefinition(string ID, string text)
+        public void AddParameterDefinition(string ID, string text)
         {
             try
             {
@@ -33,7 +33,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">Definition ID number.</param>
         /// <param name="text">Definition text.</param>
-        public static void AddToolTipDefinition(string ID, string text)
+        public void AddToolTipDefinition(string ID, string text)
         {
             try
             {
@@ -50,7 +50,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">Definition ID number.</param>
         /// <param name="text">Definition text.</param>
-        public static void AddUnitDefinition(string ID, string text)
+        public void AddUnitDefinition(string ID, string text)
         {
             try
             {
@@ -68,7 +68,7 @@ namespace CommUtils
         /// <param name="module">Module number.</param>
         /// <param name="table">Table number.</param>
         /// <param name="text">Text to be showed.</param>
-        public static void AddGroupDefinition(string module, string table, string text)
+        public void AddGroupDefinition(string module, string table, string text)
         {
             try
             {
@@ -87,7 +87,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">ID number of the parameter.</param>
         /// <returns>String value of the parameter. Empty string if ID not found.</returns>
-        public static string GetParameterText(string ID)
+        public string GetParameterText(string ID)
         {
             try
             {
@@ -108,7 +108,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">ID number of the tooltip.</param>
         /// <returns>String value of the tooltip. Empty string if ID not found.</returns>
-        public static string GetTooltipText(string ID)
+        public string GetTooltipText(string ID)
         {
             try
             {
@@ -129,7 +129,7 @@ namespace CommUtils
         /// </summary>
         /// <param name="ID">ID number of the unit.</param>
         /// <returns>String value of the unit. Empty string if ID not found.</returns>
-        public static string GetUnitText(string ID)
+        public string GetUnitText(string ID)
         {
             try
             {
@@ -151,7 +151,7 @@ namespace CommUtils
         /// <param name="module">Module number.</param>
         /// <param name="table">Table number.</param>
         /// <returns>String value for group. Empty string if not found.</returns>
-        public static string GetGroupText(string module, string table)
+        public string GetGroupText(string module, string table)
         {
             try
             {
@@ -169,7 +169,7 @@ namespace CommUtils
         /// <summary>
         /// Clears all definitions.
         /// </summary>
-        public static void ClearDefinitions()
+        public void ClearDefinitions()
         {
             try
             {

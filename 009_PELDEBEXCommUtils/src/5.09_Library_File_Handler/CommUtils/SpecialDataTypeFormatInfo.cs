@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELDEBEX.CommInterfaces.ConverterInterfaces;
-using PELDEBEX.CommInterfaces.ParameterInterfaces;
 using System.Data;
 
 namespace CommUtils
@@ -52,8 +50,8 @@ namespace CommUtils
                                                 row["MemberName"].ToString()));
             }
             m_formatString = formatString;
-            m_formatRuleManager = new FormatRuleManager(m_SDTFManager, formatString);
             m_SDTFManager = manager;
+            m_formatRuleManager = new FormatRuleManager(m_SDTFManager, formatString);
         }
 
         public SpecialDataTypeFormatInfo(Int32 IECType, List<TypeMemberInfo> members, string formatString, SpecialDataTypeFormatManager manager)
@@ -61,8 +59,8 @@ namespace CommUtils
             m_IECType = IECType;
             m_members = members;
             m_formatString = formatString;
-            m_formatRuleManager = new FormatRuleManager(m_SDTFManager, formatString);
             m_SDTFManager = manager;
+            m_formatRuleManager = new FormatRuleManager(m_SDTFManager, formatString);
         }
 
         /// <summary>
@@ -97,10 +95,10 @@ namespace CommUtils
                     throw new NotImplementedException("Can not edit special types inside special types");
 
                 //determine size of type 
-                size = m_converter.GetIECSize(type);
+                size = m_converter.GetSizeInBytes(type);
                 offset = this.Members[memberNumber-1].Offset;
                 //convert
-                if (m_converter.ConvertToType(valueInArray, offset, size, type, ref output) == false)
+                if (m_converter.TryReadValue(valueInArray, offset, size, type, ref output) == false)
                 {
                     throw new Exception("Failed to convert struct member " + memberNumber + ".");
                 }
@@ -113,10 +111,10 @@ namespace CommUtils
                     throw new NotImplementedException("Can not edit special types inside special types");
 
                 //determine size of type
-                size = m_converter.GetIECSize(type);
+                size = m_converter.GetSizeInBytes(type);
                 offset = size * (memberNumber-1)  ;
                 //convert
-                if (m_converter.ConvertToType(valueInArray, offset, size, type, ref output) == false)
+                if (m_converter.TryReadValue(valueInArray, offset, size, type, ref output) == false)
                 {
                     throw new Exception("Failed to convert table member " + memberNumber + ".");
                 }
@@ -205,11 +203,11 @@ namespace CommUtils
                 {
                     if (m_converter.IsSpecialType(m_members[0].Type))
                         throw new NotImplementedException("Unable to count size of special type inside special type.");
-                    return (m_members[0].TableSize * m_converter.GetIECSize(m_members[0].Type));
+                    return (m_members[0].TableSize * m_converter.GetSizeInBytes(m_members[0].Type));
                 }
                 else//struct
                 {
-                    return (m_members[m_members.Count - 1].Offset + m_converter.GetIECSize(m_members[m_members.Count - 1].Type));
+                    return (m_members[m_members.Count - 1].Offset + m_converter.GetSizeInBytes(m_members[m_members.Count - 1].Type));
                 }
             }
         }        

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELDEBEX.CommInterfaces;
-using PELDEBEX.CommInterfaces.DatasetInterfaces;
 
 namespace CommUtils
 {

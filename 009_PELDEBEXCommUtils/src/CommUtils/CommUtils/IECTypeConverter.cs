@@ -517,7 +517,7 @@ namespace CommUtils
                 return EmbeddedReader.ReadInt(2048) != 0;
             }
             byte[] data = new byte[length];
-            Buffer.BlockCopy(buffer, offset, data, EmbeddedReader.ReadInt(2052), length);
+            System.Buffer.BlockCopy(buffer, offset, data, EmbeddedReader.ReadInt(2052), length);
             return TryReadValue(data, type, ref value);
         }
         public bool TryReadValue(byte[] data, int type, ref string value)
@@ -526,25 +526,26 @@ namespace CommUtils
             {
                 return EmbeddedReader.ReadInt(2060) != 0;
             }
+            value = string.Empty;
+            if ((type > EmbeddedReader.ReadInt(2064) && type <= EmbeddedReader.ReadInt(2068)) ||
+                type == EmbeddedReader.ReadInt(2072))
+            {
+                type = EmbeddedReader.ReadInt(2076);
+            }
+            data = (byte[])data.Clone();
             if (m_littleEndian)
             {
-                if (!BitConverter.IsLittleEndian)
+                if (!BitConverter.IsLittleEndian && type != 16)
                 {
                     Array.Reverse(data);
                 }
             }
             else
             {
-                if (BitConverter.IsLittleEndian)
+                if (BitConverter.IsLittleEndian && type != 16)
                 {
                     Array.Reverse(data);
                 }
-            }
-            value = string.Empty;
-            if ((type > EmbeddedReader.ReadInt(2064) && type <= EmbeddedReader.ReadInt(2068)) ||
-                type == EmbeddedReader.ReadInt(2072))
-            {
-                type = EmbeddedReader.ReadInt(2076);
             }
             switch (type)
             {
@@ -890,7 +891,7 @@ namespace CommUtils
                 }
                 case 16:
                     data = Encoding.ASCII.GetBytes(value);
-                    break;
+                    return true;
                 case 12:
                 {
                     byte unsignedChar8 = (byte)EmbeddedReader.ReadInt(2604);
@@ -1300,7 +1301,7 @@ namespace CommUtils
             return EmbeddedReader.ReadInt(2920) != 0;
         }
 
-        public bool IsSizedType(int type)
+        public bool IsSpecialType(int type)
         {
             if (type >= EmbeddedReader.ReadInt(3000))
             {

@@ -1,5 +1,4 @@
 using System;
-using PELDEBEX.CommInterfaces.CommandLineProtocol;
 
 namespace CommUtils
 {
