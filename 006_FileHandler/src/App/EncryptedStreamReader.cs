@@ -18,7 +18,7 @@ namespace App {
             ICryptoTransform decryptor = aes.CreateDecryptor();
 
             CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read);
-            return new StreamReader(cryptoStream);
+            return new StreamReader(cryptoStream, ANSI);
         }
 
         private static byte[] DeriveKey(string password)

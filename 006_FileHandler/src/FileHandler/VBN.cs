@@ -348,6 +348,7 @@ namespace FileHandler
                 m_ID = ID;
 
                 m_header = header;
+                m_IECTypeConverter.LittleEndian = m_header.LittleEndian;
 
                 m_table = new DataTable(ID.ToString());
                 
@@ -389,7 +390,7 @@ namespace FileHandler
                         Array.Copy(data, index, toConvert, 0, toConvert.Length);
                         index += toConvert.Length;
 
-                        m_IECTypeConverter.ConvertToType(toConvert, column.IECType, ref value);
+                        m_IECTypeConverter.TryReadValue(toConvert, column.IECType, ref value);
                         newRow[i++] = value;
                     }
                     m_table.Rows.Add(newRow);
@@ -402,7 +403,7 @@ namespace FileHandler
             }
         }
 
-        public byte[] GetAsBinary()
+        public override byte[] GetAsBinary()
         {
             byte[] data = new byte[m_header.Data.Length + m_data.Length];
             Array.Copy(m_header.Data, data, m_header.Data.Length);

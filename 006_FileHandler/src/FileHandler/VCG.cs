@@ -135,7 +135,7 @@ namespace FileHandler
 
             if (SerializeIdentification(tempFolderPath))
             {
-                if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+                if (Path.GetDirectoryName(fileName) != "" && !Directory.Exists(Path.GetDirectoryName(fileName)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                 }

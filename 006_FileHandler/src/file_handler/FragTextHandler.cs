@@ -7,12 +7,13 @@ using System.IO;
 
 namespace App
 {
-    public class DataSetTextSerializer : ResourceEntry
+    public class DataSetTextSerializer
     {
         private const string TABLENAMEMARKER = "\\$TABLE";
         private const char COLUMNSEP = '\t';
         private const char LINESEP = '\n';
         private const char LINESEP_LF = '\r';
+        protected static readonly Encoding ANSI = CodePagesEncodingProvider.Instance.GetEncoding(1252);
         private DataSet m_Dataset;
         private string m_FileName = String.Empty;
 
@@ -22,10 +23,10 @@ namespace App
         }
 
         public DataSetTextSerializer(byte[] byteArray) :
-            this(new StreamReader(new MemoryStream(byteArray)), String.Empty) { }
+            this(new StreamReader(new MemoryStream(byteArray), ANSI), String.Empty) { }
 
         public DataSetTextSerializer(byte[] byteArray, string fileName) :
-            this(new StreamReader(new MemoryStream(byteArray)), fileName) { }
+            this(new StreamReader(new MemoryStream(byteArray), ANSI), fileName) { }
 
         public DataSetTextSerializer(StreamReader ioStream, string fileName)
         {
@@ -159,7 +160,7 @@ namespace App
             StringBuilder sb = new StringBuilder();
             foreach (DataTable table in m_Dataset.Tables)
             {
-                sb.Append(TABLENAMEMARKER + COLUMNSEP + table.TableName + COLUMNSEP + LINESEP);
+                sb.Append(TABLENAMEMARKER + COLUMNSEP + table.TableName + COLUMNSEP + (table is SchemaDataTable ? ((SchemaDataTable)table).ColumnCount : 0) + LINESEP);
                 foreach (DataColumn column in table.Columns)
                 {
                     sb.Append(column.ColumnName);
@@ -181,7 +182,7 @@ namespace App
                 }
             }
 
-            return Encoding.Default.GetBytes(sb.ToString());
+            return ANSI.GetBytes(sb.ToString());
         }
 
         public DataSet Data

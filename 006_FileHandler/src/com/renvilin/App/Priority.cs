@@ -1,4 +1,4 @@
-namespace App
+namespace FileHandler
 {
     public enum Priority
     {
