@@ -36,7 +36,7 @@ namespace App
 	              	}	               
 	          	}			
 	          	
-	          	Logger.AppendToLog(new LogEntry(Localizer.Translate("LanguageSetCollection.Default(): language not found"), LogEntry.EventType.WARNING));
+	          	Logger.Dispatch(new LogEntry(Localizer.Translate("LanguageSetCollection.Default(): language not found"), LogEntry.EventType.Warning));
 	          				
 	          	if(m_languageSets.Count > 0)
 	          	{ 	

@@ -244,7 +244,7 @@ namespace App
 		 		}
 		 		catch(Exception ex)
 		 		{
-		 			Logger.AppendToLog(new LogEntry(Localizer.Translate("Multilanguage.GetText():") + Localizer.Escape(ex.ToString()), LogEntry.EventType.ERROR));
+		 			Logger.Dispatch(new LogEntry(Localizer.Translate("Multilanguage.GetText():") + Localizer.Escape(ex.ToString()), LogEntry.EventType.Error));
 		 			return string.Empty;
 		 		}
 		 	}

@@ -15,20 +15,20 @@ namespace App
         {
             try
             {
-                LogWriter.LogStartup(AppStartup.BuildLogPath());
+                Logger.Source = AppStartup.BuildLogPath();
                 if (File.Exists(AppStartup.LogFilePath))
                 {
                     string logFilePath = AppStartup.LogFilePath;
                     DateTime logFileName = DateTime.Now;
-                    LogWriter.LogMessage(logFilePath,
+                    new FileLogger(logFilePath, new LogEntry(
                                               String.Concat(logFileName.ToString("yyyy-MM-dd-HH.mm"),
                                               "log",
-                                              Path.GetFileName(AppStartup.LogFilePath)));
+                                              Path.GetFileName(AppStartup.LogFilePath)), LogEntry.EventType.Message));
                 }
             }
             catch (Exception e)
             {
-                Logger.LogError(new LogEntry(Resources.ErrInitLog + e.Message, LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(Resources.ErrInitLog + e.Message, LogEntry.EventType.Error));
             }
         }
 
@@ -38,23 +38,23 @@ namespace App
             {
                 string logFilePath = AppStartup.LogFilePath;
                 DateTime logFileName = DateTime.Now;
-                LogWriter.LogMessage(logFilePath,
+                new FileLogger(logFilePath, new LogEntry(
                     String.Concat(logFileName.ToString("yyyy-MM-dd-HH.mm"),
                     "log",
-                    Path.GetFileName(AppStartup.LogFilePath)));
+                    Path.GetFileName(AppStartup.LogFilePath)), LogEntry.EventType.Message));
 
                 string tempFile = Path.GetTempFileName();
-                Logger.SaveToFile(tempFile, Encoding.Default);
+                Logger.Write(tempFile, ApplicationName);
 
-                LogWriter.LogMessage(tempFile,
-                    LogWriter.LogDirectory + "Loading options file from ");
+                new FileLogger(tempFile,
+                    new LogEntry(AppStartup.BuildLogPath() + "Loading options file from ", LogEntry.EventType.Message));
 
                 File.Delete(tempFile);
-                LogWriter.RotateLog();
+                Logger.Source = string.Empty;
             }
             catch (Exception e)
             {
-                Logger.LogError(new LogEntry(Resources.ErrLoadingOptions + e.Message, LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(Resources.ErrLoadingOptions + e.Message, LogEntry.EventType.Error));
             }            
         }
 
@@ -62,11 +62,11 @@ namespace App
         {
             try
             {
-                LogWriter.LogMessage(message);
+                Logger.Forward(new LogEntry(message, LogEntry.EventType.Message));
             }
             catch (Exception e)
             {
-                Logger.LogError(new LogEntry(Resources.ErrWritingToLog + e.Message, LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(Resources.ErrWritingToLog + e.Message, LogEntry.EventType.Error));
             }
         }
 
@@ -74,11 +74,11 @@ namespace App
         {
             try
             {
-                LogWriter.LogMessage(message, category);
+                Logger.Forward(new LogEntry(message, category, LogEntry.EventType.Message));
             }
             catch (Exception e)
             {
-                Logger.LogError(new LogEntry(Resources.ErrWritingToLog + e.Message, LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(Resources.ErrWritingToLog + e.Message, LogEntry.EventType.Error));
             }
         }
       

@@ -31,13 +31,13 @@ namespace App
                 }
                 else
                 {
-                    Logger.Log(new LogEntry(Resources.OptionsFileDoesntExist, LogEntry.EventType.Error));
+                    Logger.Dispatch(new LogEntry(Resources.OptionsFileDoesntExist, LogEntry.EventType.Error));
                     return false;
                 }
             }
             catch(Exception e)
             {
-                Logger.LogError(new LogEntry(Resources.ErrLoadingOptions + e.Message, LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(Resources.ErrLoadingOptions + e.Message, LogEntry.EventType.Error));
                 return false;
             }
 

@@ -193,7 +193,7 @@ namespace App
                 {
                     try
                     {
-                        Logger.WriteResult(ValueLookup.GetInt32(640) != 0,
+                        Logger.Write(ValueLookup.GetInt32(640) != 0,
                                            ValueLookup.GetInt32(644) != 0,
                                            ValueLookup.GetInt32(648) != 0,
                                            RegistrySlot083.Call(mainWindow),
@@ -210,7 +210,7 @@ namespace App
                     AppStartup.ExitCode = ValueLookup.GetInt32(652);
                     _statusMessage = AppStartup.Localizer.Localize(StringLookup.Get(3132));
                     message = AppStartup.Localizer.Localize(StringLookup.Get(3132)) + Environment.NewLine + _controller.ErrorMessage;
-                    Logger.Log(new LogEntry(StringLookup.Get(3169), (LogEntry.EventType)ValueLookup.GetInt32(656)));
+                    Logger.Dispatch(new LogEntry(StringLookup.Get(3169), (LogEntry.EventType)ValueLookup.GetInt32(656)));
                     caption = AppStartup.Localizer.Localize(StringLookup.Get(3212));
                     icon = (MessageBoxImage)ValueLookup.GetInt32(660);
                     buttons = (MessageBoxButton)ValueLookup.GetInt32(664);
@@ -222,7 +222,7 @@ namespace App
                     this.folderBar.Value = this.folderBar.Maximum;
                     AppStartup.ExitCode = ValueLookup.GetInt32(668);
                     _statusMessage = message = AppStartup.Localizer.Localize(StringLookup.Get(3249));
-                    Logger.Log(new LogEntry(StringLookup.Get(3286), (LogEntry.EventType)ValueLookup.GetInt32(672)));
+                    Logger.Dispatch(new LogEntry(StringLookup.Get(3286), (LogEntry.EventType)ValueLookup.GetInt32(672)));
                     caption = AppStartup.Localizer.Localize(StringLookup.Get(3339));
                     icon = (MessageBoxImage)ValueLookup.GetInt32(676);
                     buttons = (MessageBoxButton)ValueLookup.GetInt32(680);

@@ -208,7 +208,7 @@ namespace App
                 if (addMessage)
                 {
                     output = ResourceLookup.GetString(33906) + entry.Time + ResourceLookup.GetString(33909);
-                    output = output + entry.Source + ResourceLookup.GetString(3873);
+                    output = output + entry.DriveName + ResourceLookup.GetString(3873);
                     output = output + entry.Type.ToString() + ResourceLookup.GetString(33914);
                     output = output + entry.Message;
                     logfile.WriteLine(output);
@@ -222,7 +222,7 @@ namespace App
             {
                 LogEntry entry = entries[index];
                 output = ResourceLookup.GetString(33906) + entry.Time + ResourceLookup.GetString(33909);
-                output = output + entry.Source + ResourceLookup.GetString(3873);
+                output = output + entry.DriveName + ResourceLookup.GetString(3873);
                 output = output + entry.Type.ToString() + ResourceLookup.GetString(33914);
                 output = output + entry.Message;
                 logfile.WriteLine(output);

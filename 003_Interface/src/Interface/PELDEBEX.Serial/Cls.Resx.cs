@@ -58,5 +58,10 @@ namespace App
             string text = Encoding.Unicode.GetString(Data, offset, length);
             return string.Intern(text);
         }
+
+        internal static string ReadErrorMessage(int offset)
+        {
+            return GetString(offset);
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace App
             this._configLoader = new ConfigLoader(this);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             InitializeComponent();
-            Logger.EntryLogged += new LogEntryHandler(LogEventToEventList);
+            Logger.EntryAdded += new ProgressReportHandler(LogEventToEventList);
             this.LoadImages();
             this.DisposePanels();
             this._domain = new DomainContext();
@@ -74,7 +74,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Log(new LogEntry(string.Concat(StringLookup.Get(5854), Localizer.Translate(ex.Message)), LogEntry.EventType.ERR));
+                Logger.Dispatch(new LogEntry(string.Concat(StringLookup.Get(5854), Localizer.Translate(ex.Message)), LogEntry.EventType.Error));
             }
             this.CreatePages();
             this.BuildViews();
@@ -97,14 +97,14 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Log(new LogEntry(string.Concat(StringLookup.Get(5922), ex.Message), LogEntry.EventType.ERR));
+                Logger.Dispatch(new LogEntry(string.Concat(StringLookup.Get(5922), ex.Message), LogEntry.EventType.Error));
                 if (!this._autoScan)
                 {
                     if (this.Outputfile != string.Empty)
                     {
                         try
                         {
-                            Logger.WriteReport(true, false, false, this.Outputfile, this.Debug);
+                            Logger.Write(true, false, false, this.Outputfile, AppStartup.GetProductName());
                         }
                         catch (Exception)
                         {
@@ -248,7 +248,7 @@ namespace App
         {
             string msg = e.ExceptionObject.ToString();
             String sCaption = "Unhandled System Error";
-            Logger.Log(new LogEntry(String.Concat(sCaption, ", ", msg), LogEntry.EventType.ERR));
+            Logger.Dispatch(new LogEntry(String.Concat(sCaption, ", ", msg), LogEntry.EventType.Error));
             AppLog.RotateLog();
             MessageBoxResult res = MessageBox.Show(msg, sCaption);
         }
@@ -304,17 +304,17 @@ namespace App
             MessageBoxImage image = MessageBoxImage.None;
             switch (e.Type)
             {
-                case LogEntry.EventType.ERR:
+                case LogEntry.EventType.Error:
                     {
                         image = MessageBoxImage.Error;
                         break;
                     }
-                case LogEntry.EventType.WARN:
+                case LogEntry.EventType.Warning:
                     {
                         image = MessageBoxImage.Warning;
                         break;
                     }
-                case LogEntry.EventType.INFO:
+                case LogEntry.EventType.Message:
                     {
                         image = MessageBoxImage.Information;
                         break;
@@ -354,7 +354,7 @@ namespace App
         /// <param name="e"></param>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Logger.Verbose = this.Debug;
+            Logger.isEnabled = !this.Debug;
             ApplyAutoCloseVisibility();
             if (AppStartup.CurrentOptions.GeneralOptions.CheckForUpdates)
             {
@@ -471,7 +471,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Log(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(3859)), Localizer.Translate(e.Message)), LogEntry.EventType.ERR));
+                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(3859)), Localizer.Translate(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -628,7 +628,7 @@ namespace App
             }
             if (batch || autorun)
             {
-                Logger.EntryLogged -= new LogEntryHandler(LogEventToEventList);
+                Logger.EntryAdded -= new ProgressReportHandler(LogEventToEventList);
                 if (configFile == string.Empty)
                 {
                     throw new Exception(StringLookup.Get(4610));
@@ -723,7 +723,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Log(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(4979)), Localizer.Translate(e.Message)), LogEntry.EventType.ERR));
+                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(4979)), Localizer.Translate(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -775,7 +775,7 @@ namespace App
                         _domain.SetNodes(_confirmPage.SelectedNodes);
                         return true;
                     }
-                    Logger.Log(new LogEntry(Localizer.GetText(StringLookup.Get(5053)), LogEntry.EventType.WARN));
+                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(5053)), LogEntry.EventType.Warning));
                     return false;
                 case WizardStep.Finish:
                     _vcxPage.ResultLabel.Content = _domain.Summary;
@@ -926,7 +926,7 @@ namespace App
         {
             this.errorCountText.Text = Logger.ErrorCount.ToString();
             this.warningCountText.Text = Logger.WarningCount.ToString();
-            this.infoCountText.Text = Logger.InfoCount.ToString();
+            this.infoCountText.Text = Logger.MessageCount.ToString();
         }
         #endregion
 

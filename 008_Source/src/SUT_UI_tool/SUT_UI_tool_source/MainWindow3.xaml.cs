@@ -77,7 +77,7 @@ namespace App
       }
       catch (Exception ex)
       {
-        Logger.OnProgressChanged(new LogEntry(ex.ToString(), LogEntry.EventType.Error));
+        Logger.Record(new LogEntry(ex.ToString(), LogEntry.EventType.Error));
       }
     }
 
@@ -285,7 +285,7 @@ namespace App
       }
       if (filenames.Count == 0)
       {
-        Logger.OnProgressChanged(new LogEntry(string.Format("{0} does not contain any files", logFolder), LogEntry.EventType.Information));
+        Logger.Record(new LogEntry(string.Format("{0} does not contain any files", logFolder), LogEntry.EventType.Message));
         Directory.Delete(logFolder, true);
         logFolder = string.Empty;
       }

@@ -127,7 +127,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.LogError(new LogEntry(string.Concat(Localizer.Translate("Failed to process hardware.xml."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
+				Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to process hardware.xml."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
 			}
 			
 			try
@@ -137,7 +137,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.LogWarning(new LogEntry(string.Concat(Localizer.Translate("Failed to assign Title or WindowHeight."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+				Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to assign Title or WindowHeight."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
 			}
         }
         
@@ -309,7 +309,7 @@ namespace App
             }
             catch(System.Exception ex)
             {
-                Logger.LogWarning(new LogEntry(string.Concat(Localizer.Translate("Failed to load the configuration file.").Replace("Message", this.configurationFileName), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+                Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to load the configuration file.").Replace("Message", this.configurationFileName), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
             }
         }
 
@@ -340,7 +340,7 @@ namespace App
             }
             catch (System.IO.IOException ex)
             {
-                Logger.LogWarning(
+                Logger.Dispatch(
                     new LogEntry(
                         string.Concat(
                             Localizer.Translate("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),

@@ -151,7 +151,7 @@ namespace App
             RegistrySlot103.Invoke(culturesToShowChange, StringLookup.GetString(7536));
             if (!OptionsChecker.Enable(keyName, valueName, culturesToShowChange))
             {
-                Logger.Log(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
+                Logger.Dispatch(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1568) != 0);
             }
         }
@@ -160,7 +160,7 @@ namespace App
         {
             if (!OptionsChecker.Disable(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
             {
-                Logger.Log(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
+                Logger.Dispatch(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1576) != 0);
             }
         }
