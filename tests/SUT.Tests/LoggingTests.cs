@@ -5,6 +5,7 @@ using Xunit;
 
 namespace SUT.Tests
 {
+    [Collection("Logger")]
     public class LoggingTests
     {
         [Fact]

@@ -19,4 +19,22 @@ namespace App
     internal static class SingletonHolder40 { internal static DateTime Invoke(LogEntry entry) { return entry.Time; } }
     internal static class SessionOfEntries { internal static void Clear(List<LogEntry> list) { list.Clear(); } }
     internal static class ImageLoader { internal static BitmapFrame LoadFrame(string path) { return BitmapFrame.Create(new Uri(path)); } }
+    internal static class StorageQueue { internal static List<LocalizedString> Execute() { return new List<LocalizedString>(); } }
+    internal static class SingletonHolder104 { internal static int Invoke(List<LocalizedString> list) { return list.Count; } }
+    internal static class LayoutQueue { internal static LocalizedString Invoke(List<LocalizedString> list, int index) { return list[index]; } }
+    internal static class ValueHolder111 { internal static void Invoke(List<LocalizedString> list, int index, LocalizedString entry) { list[index] = entry; } }
+    internal static class SoundManager { internal static void Invoke(List<LocalizedString> list, LocalizedString entry) { list.Add(entry); } }
+    internal static class InputBuffer { internal static string Invoke(LocalizedString entry) { return entry.ID; } }
+    internal static class SingletonHolder85 { internal static string Invoke(LocalizedString entry) { return entry.Text; } }
+    internal static class SingletonHolder1022 { internal static string Invoke(LocalizedString entry) { return entry.DefaultText; } }
+    internal static class NetworkManager { internal static void Invoke(LocalizedString entry, string text) { entry.Text = text; } }
+    internal static class SingletonHolder010 { internal static bool Invoke(string left, string right) { return string.Equals(left, right); } }
+    internal static class SingletonHolder24 { internal static List<LocalizedString>.Enumerator Invoke(List<LocalizedString> list) { return list.GetEnumerator(); } }
+    internal static class ValueHolder070 { internal static bool Execute(ref List<LocalizedString>.Enumerator enumerator) { return enumerator.MoveNext(); } }
+    internal static class PrintSession { internal static LocalizedString Execute(ref List<LocalizedString>.Enumerator enumerator) { return enumerator.Current; } }
+    internal static class SingletonHolder045 { internal static string Execute(string format, string text) { return string.Format(format, text); } }
+    internal static class SingletonHolder076 { internal static string Execute(string first, string second, string third) { return string.Concat(first, second, third); } }
+    internal static class StorageManager { internal static string Execute(string first, string second, string third, string fourth) { return string.Concat(first, second, third, fourth); } }
+    internal static class ValueHolder109 { internal static string Execute() { return Environment.NewLine; } }
+    internal static class OutputBuffer { internal static string Invoke(Exception exception) { return exception.Message; } }
 }

@@ -107,7 +107,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND1") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND1") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -116,7 +116,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND2") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND2") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -125,7 +125,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND3") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND3") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -134,7 +134,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND4") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND4") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -143,7 +143,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND5") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND5") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -152,7 +152,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND7") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND7") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
         }
 
@@ -164,7 +164,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND1") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND1") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -173,7 +173,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND4") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND4") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
         }
 
@@ -185,7 +185,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND1") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND1") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
 
             try
@@ -194,7 +194,7 @@ namespace RendaNia.Branding
             }
             catch (Exception ex)
             {
-                RendaNia.EventReporting.EventStorage.AddAndReport(new RendaNia.EventReporting.CALRILIOEvent(EventDefinitionManager.GetDefinitionText("BRAND4") + EventDefinitionManager.FormatException(ex.Message), RendaNia.EventReporting.CALRILIOEvent.EventType.Error));
+                App.Logger.Record(new App.LogEntry(App.TraceBuffer.FindValue("BRAND4") + App.TraceBuffer.Localize(ex.Message), App.LogEntry.EventType.Error));
             }
         }
 
@@ -349,7 +349,7 @@ namespace RendaNia.Branding
             string attributeValue = string.Empty;
             string nodeName = node.Name;
 
-            if(!nodeName.Equals(BrandDocument.m_rootNodeName) && !nodeName.Equals(BrandDocument.m_windowsNodeName) && !nodeName.Equals(BrandDocument.m_toolbarsNodeName) && !nodeName.Equals(BrandDocument.m_functionsNodeName) && !nodeName.Equals(BrandDocument.m_imagesNodeName) && !nodeName.Equals(BrandDocument.m_optionsNodeName) && !nodeName.Equals(BrandDocument.m_colorSetsNodeName))
+            if(!nodeName.Equals(BrandDocument.m_rootNodeName) && !nodeName.Equals(BrandDocument.m_windowsNodeName) && !nodeName.Equals(BrandDocument.m_toolbarsNodeName) && !nodeName.Equals(BrandDocument.m_functionsNodeName) && !nodeName.Equals(BrandDocument.m_imagesNodeName) && !nodeName.Equals(BrandDocument.m_optionsNodeName) && !nodeName.Equals(BrandDocument.m_colorSetsNodeName) && !nodeName.Equals(BrandDocument.m_infoNodeName))
             {
                 if(nodeName.Equals(BrandDocument.m_optionNodeName))
                 {

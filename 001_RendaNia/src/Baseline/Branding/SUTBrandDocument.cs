@@ -401,7 +401,7 @@ namespace RendaNia.Branding
                 {
                     foreach (BrandDocumentElement colorElement in colorsElement.Children)
                     {
-                        colors.Add(((BrandDocument.Option)colorElement).Value);
+                        colors.Add(((Option)colorElement).Value);
                     }
                 }
             }

@@ -10,6 +10,7 @@ using System.Windows.Input;
 using System.Windows.Data;
 using System.Windows.Media;
 using Microsoft.Win32;
+using App;
 using RendaNia.Branding;
 
 using RendaNia.UIComponents;
@@ -19,7 +20,7 @@ namespace RendaNia.EventReporting
     /// <summary>
     /// Interaction logic for EventReportingView.xaml
     /// </summary>
-    public partial class EventReportingView : Window
+    public partial class EventReportingView : System.Windows.Window
     {
         #region Constructor
 
@@ -113,9 +114,9 @@ namespace RendaNia.EventReporting
                         throw new Exception("Unidentified EventReporting parent detected.");
                 }
 
-                lock (EventStorage.Events)
+                lock (Logger.Entries)
                 {
-                    listviewEvents.ItemsSource = new ObservableCollection<CALRILIOEvent>(EventStorage.Events);
+                    listviewEvents.ItemsSource = new ObservableCollection<LogEntry>(Logger.Entries);
                 }
 
                 this.InitializeListViewContextMenu();
@@ -141,7 +142,7 @@ namespace RendaNia.EventReporting
         /// <returns>True if visible</returns>
         public bool VisibleFilter(object item)
         {
-            return ((CALRILIOEvent)item).Visible;
+            return ((LogEntry)item).Visible;
         }
 
         #endregion // Filter for view
@@ -256,11 +257,11 @@ namespace RendaNia.EventReporting
 
                 if (saveAll)
                 {
-                    EventStorage.WriteLogFile(true, true, true, filename, m_mainTitle);
+                    Logger.Write(true, true, true, filename, m_mainTitle);
                 }
                 else
                 {
-                    EventStorage.WriteLogFile(m_showErrors, m_showWarnings, m_showMessages, filename, m_mainTitle);
+                    Logger.Write(m_showErrors, m_showWarnings, m_showMessages, filename, m_mainTitle);
                 }
             }
         }
@@ -333,10 +334,10 @@ namespace RendaNia.EventReporting
             // Case OK
             if (result == MessageBoxResult.OK)
             {
-                lock (EventStorage.Events)
+                lock (Logger.Entries)
                 {
-                    EventStorage.ClearEvents();
-                    ((ObservableCollection<CALRILIOEvent>)listviewEvents.ItemsSource).Clear();
+                    Logger.ResetCounters();
+                    ((ObservableCollection<LogEntry>)listviewEvents.ItemsSource).Clear();
                     this.CheckControls();
                 }
             }
@@ -558,39 +559,39 @@ namespace RendaNia.EventReporting
         /// </summary>
         private void CheckControls()
         {
-            if (EventStorage.Events.Count > 0) { buttonSave.IsEnabled = true; }
+            if (Logger.Entries.Count > 0) { buttonSave.IsEnabled = true; }
             else { buttonSave.IsEnabled = false; }
 
-            if (EventStorage.ErrorCount > 0)
+            if (Logger.ErrorCount > 0)
             {
                 string errors = String.Empty;
-                if (EventStorage.ErrorCount == 1) { errors = " " + m_error; }
+                if (Logger.ErrorCount == 1) { errors = " " + m_error; }
                 else { errors = " " + m_errors; }
-                textblockError.Text = EventStorage.ErrorCount.ToString() + errors;
+                textblockError.Text = Logger.ErrorCount.ToString() + errors;
             }
             else
             {
                 textblockError.Text = "0 " + m_errors;
             }
 
-            if (EventStorage.WarningCount > 0)
+            if (Logger.WarningCount > 0)
             {
                 string warnings = String.Empty;
-                if (EventStorage.WarningCount == 1) { warnings = " " + m_warning; }
+                if (Logger.WarningCount == 1) { warnings = " " + m_warning; }
                 else { warnings = " " + m_warnings; }
-                textblockWarning.Text = EventStorage.WarningCount.ToString() + warnings;
+                textblockWarning.Text = Logger.WarningCount.ToString() + warnings;
             }
             else
             {
                 textblockWarning.Text = "0 " + m_warnings;
             }
 
-            if (EventStorage.InfoCount > 0)
+            if (Logger.MessageCount > 0)
             {
                 string messages = String.Empty;
-                if (EventStorage.InfoCount == 1) { messages = " " + m_message; }
+                if (Logger.MessageCount == 1) { messages = " " + m_message; }
                 else { messages = " " + m_messages; }
-                textblockMessage.Text = EventStorage.InfoCount.ToString() + messages;
+                textblockMessage.Text = Logger.MessageCount.ToString() + messages;
             }
             else
             {
@@ -625,21 +626,21 @@ namespace RendaNia.EventReporting
 
             collectionView.Filter = null;
 
-            foreach (CALRILIOEvent item in listviewEvents.Items)
+            foreach (LogEntry item in listviewEvents.Items)
             {
                 switch (item.Type)
                 {
-                    case CALRILIOEvent.EventType.Error:
+                    case LogEntry.EventType.Error:
 
                         item.Visible = m_showErrors;
                         break;
 
-                    case CALRILIOEvent.EventType.Warning:
+                    case LogEntry.EventType.Warning:
 
                         item.Visible = m_showWarnings;
                         break;
 
-                    case CALRILIOEvent.EventType.Message:
+                    case LogEntry.EventType.Message:
 
                         item.Visible = m_showMessages;
                         break;
@@ -690,10 +691,10 @@ namespace RendaNia.EventReporting
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new CALRILIOEvent(
-                    EventDefinitionManager.GetDefinitionText("ERV1")
-                    + EventDefinitionManager.FormatException(ex.Message),
-                    CALRILIOEvent.EventType.Error));
+                Logger.Dispatch(new LogEntry(
+                    TraceBuffer.FindValue("ERV1")
+                    + TraceBuffer.Localize(ex.Message),
+                    LogEntry.EventType.Error));
             }
         }
 
@@ -714,17 +715,17 @@ namespace RendaNia.EventReporting
             {
                 case "errors":
 
-                    if (EventStorage.ErrorCount > 0) { return true; }
+                    if (Logger.ErrorCount > 0) { return true; }
                     break;
 
                 case "warnings":
 
-                    if (EventStorage.WarningCount > 0) { return true; }
+                    if (Logger.WarningCount > 0) { return true; }
                     break;
 
                 case "messages":
 
-                    if (EventStorage.InfoCount > 0) { return true; }
+                    if (Logger.MessageCount > 0) { return true; }
                     break;
 
                 default:
@@ -811,21 +812,21 @@ namespace RendaNia.EventReporting
             StringBuilder sb = new StringBuilder();
             string separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
 
-            foreach (CALRILIOEvent item in listviewEvents.SelectedItems)
+            foreach (LogEntry item in listviewEvents.SelectedItems)
             {
                 switch (item.Type)
                 {
-                    case CALRILIOEvent.EventType.Error:
+                    case LogEntry.EventType.Error:
 
                         sb.Append(m_error + separator);
                         break;
 
-                    case CALRILIOEvent.EventType.Warning:
+                    case LogEntry.EventType.Warning:
 
                         sb.Append(m_warning + separator);
                         break;
 
-                    case CALRILIOEvent.EventType.Message:
+                    case LogEntry.EventType.Message:
 
                         sb.Append(m_message + separator);
                         break;
