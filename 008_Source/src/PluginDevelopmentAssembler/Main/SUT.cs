@@ -9,13 +9,14 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
+using DeviceScan;
 
 namespace App
 {
     /// <summary>
     /// Main wizard window
     /// </summary>
-    public partial class MainWindow2 : Window, IStatusHost, IRuntimeOptions
+    public partial class MainWindow2 : Window, IStatusHost, IRuntimeOptions, IAppendable
     {
         private bool _shutdown;
         private string _outputFile = string.Empty;
@@ -32,7 +33,7 @@ namespace App
         private WizardStep _currentPage;
         private bool _debug;
         private bool _autoScan;
-        private ConfigStore _tdm;
+        private RecentFilesMenu _tdm;
         private ConfigLoader _configLoader;
 
         public static RoutedCommand RecentFilesMenuCmd = new RoutedCommand();
@@ -44,7 +45,7 @@ namespace App
         public MainWindow2()
         {
             this._help = string.Concat(AppDomain.CurrentDomain.BaseDirectory, "SUT.pdf");
-            this._debug = AppStartup.CurrentOptions.DebugOptions.Enabled;
+            this._debug = AppStartup.CurrentOptions.DebugOptions.LogActive;
             this._autoScan = true;
             this._configLoader = new ConfigLoader(this);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
@@ -69,8 +70,8 @@ namespace App
             }
             try
             {
-                _tdm = new ConfigStore();
-                _tdm.Initialize(this, this.exitMenuItem, null, Microsoft.Win32.Registry.CurrentUser, string.Concat(StringLookup.Get(5835), AppStartup.GetCompanyName(), StringLookup.Get(4677), AppStartup.GetProductName()), ConfigStore.MenuMode.Submenu);
+                _tdm = new RecentFilesMenu();
+                _tdm.Attach(this, this.recentFilesMenuItem, null, Microsoft.Win32.Registry.CurrentUser, string.Concat(StringLookup.Get(5835), AppStartup.GetCompanyName(), StringLookup.Get(4677), AppStartup.GetProductName()), RecentFilesMenu.MenuTarget.Recent);
             }
             catch (Exception ex)
             {
@@ -118,6 +119,21 @@ namespace App
 
         #region File menu items handlers
         /// <summary>
+        /// Open file menu handler: choose a package and open it
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void OpenFileMenuExecute(object sender, ExecutedRoutedEventArgs e)
+        {
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog();
+            dialog.Filter = "VCX files (*.vcx)|*.vcx";
+            if (dialog.ShowDialog(this) == true)
+            {
+                LoadVcx(dialog.FileName);
+            }
+        }
+
+        /// <summary>
         /// Open file menu CanExecute handler
         /// </summary>
         /// <param name="sender"></param>
@@ -134,6 +150,15 @@ namespace App
 
         private void RecentFilesMenuExecute(object sender, ExecutedRoutedEventArgs e)
         {
+        }
+
+        /// <summary>
+        /// Open a file chosen in the recent files menu
+        /// </summary>
+        /// <param name="file"></param>
+        public void Append(string file)
+        {
+            OpenVcx(file, false);
         }
 
         /// <summary>
@@ -171,6 +196,13 @@ namespace App
         #endregion
 
         #region Edit/Options menu item Handler
+        private void OptionsMenuExecute(object sender, ExecutedRoutedEventArgs e)
+        {
+            OptionsWindow options = new OptionsWindow();
+            options.Owner = this;
+            bool? result = options.ShowDialog();
+        }
+
         private void OptionsMenuCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = true;
@@ -293,7 +325,7 @@ namespace App
                 {
                     BackButton_Click(this, null);
                 }
-                _tdm.AddFile(filename);
+                _tdm.AddRecentFile(filename);
                 this.VCXFileName = filename;
             }
         }
@@ -356,7 +388,7 @@ namespace App
         {
             Logger.isEnabled = !this.Debug;
             ApplyAutoCloseVisibility();
-            if (AppStartup.CurrentOptions.GeneralOptions.CheckForUpdates)
+            if (AppStartup.CurrentOptions.GeneralOptions.AutomaticUpdateCheck)
             {
                 this.MenuManager_CheckForUpdatesMenuExecute(true);
             }
@@ -440,7 +472,7 @@ namespace App
         #region private methods
         private void ApplyAutoCloseVisibility()
         {
-            this.autoCloseMenuItem.Visibility = AppStartup.CurrentOptions.GeneralOptions.AutoCloseMenuVisibility;
+            this.autoCloseMenuItem.Visibility = AppStartup.CurrentOptions.GeneralOptions.CheckForUpdatesVisibility;
         }
 
         /// <summary>
@@ -462,7 +494,7 @@ namespace App
                 settings.Path = location.LocalPath;
                 settings.silent = value;
                 string updateFile = System.IO.Path.GetTempFileName();
-                TempFileRegistry.Instance.Add(updateFile);
+                AppStartup.TemporaryFiles.Add(updateFile);
                 settings.XMLFile(updateFile);
                 Process updateProcess = new Process();
                 updateProcess.StartInfo.Arguments = string.Concat(StringLookup.Get(3823), updateFile, StringLookup.Get(3067), AppStartup.CurrentOptions.GeneralOptions.UpdateChannel.ToString());
@@ -480,7 +512,7 @@ namespace App
         /// </summary>
         private void OpenVcx(string filename, bool advance)
         {
-            this._tdm.AddFile(filename);
+            this._tdm.AddRecentFile(filename);
             this.VCXFileName = filename;
             if (advance)
             {
@@ -718,7 +750,7 @@ namespace App
         {
             try
             {
-                _tdm.Save();
+                _tdm.SaveAndClose();
                 _domain.Shutdown();
             }
             catch (Exception e)
