@@ -18,5 +18,10 @@ namespace App
         {
             return int.Parse(values[offset]);
         }
+
+        internal static int GetValue(int offset)
+        {
+            return int.Parse(values[offset]);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
+using RendaNia.UIComponents;
 
 namespace App
 {
@@ -37,4 +38,9 @@ namespace App
     internal static class StorageManager { internal static string Execute(string first, string second, string third, string fourth) { return string.Concat(first, second, third, fourth); } }
     internal static class ValueHolder109 { internal static string Execute() { return Environment.NewLine; } }
     internal static class OutputBuffer { internal static string Invoke(Exception exception) { return exception.Message; } }
+    internal static class ValueHolder083 { internal static bool Invoke(string text, ref int value) { return int.TryParse(text, out value); } }
+    internal static class OutputLogger { internal static void Invoke(FailureRow row, int id) { typeof(FailureRow).GetProperty("ID").SetValue(row, id); } }
+    internal static class VideoLogger { internal static void Invoke(FailureRow row, string name) { typeof(FailureRow).GetProperty("Name").SetValue(row, name); } }
+    internal static class SingletonHolder048 { internal static void Invoke(FailureRow row, string description) { typeof(FailureRow).GetProperty("Description").SetValue(row, description); } }
+    internal static class VideoRouter { internal static void Invoke(FailureRow row, bool failed) { typeof(FailureRow).GetProperty("Failed").SetValue(row, failed); } }
 }

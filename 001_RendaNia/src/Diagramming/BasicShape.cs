@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using RendaNia.UIComponents;
+using App;
 
 namespace RendaNia.Diagramming
 {

@@ -20,7 +20,7 @@ namespace RendaNia.UIComponents {
 
 		public int ID { get; private set; }
 		public string Name { get; private set; }
-		public string Result { get; private set; }
+		public string Description { get; private set; }
 		public bool Failed { get; private set; }
 	}
 }

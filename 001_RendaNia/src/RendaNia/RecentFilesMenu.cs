@@ -67,7 +67,7 @@ namespace App
 
                 recentFiles.Clear();
                 string[] valueNames = recentKey.GetValueNames();
-                for (int i = 0; i < valueNames.Length; i = i + 2)
+                for (int i = 0; i < valueNames.Length; i = i + 1)
                 {
                     value = (string)recentKey.GetValue(valueNames[i], "");
                     if (value.Length == 0)

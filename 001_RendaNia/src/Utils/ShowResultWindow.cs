@@ -49,7 +49,7 @@ namespace App
 		// -----------------------------------------------------------------
 		public MessageBoxResult Show()
 		{
-			return MessageBoxPresenter.Show(_parentWnd, _caption, _message,
+			return RendaNia.UIComponents.CustomMessageBox.Show(_parentWnd, _message, _caption,
 				_buttons, _icon, _defaultResult);
 		}
 	}

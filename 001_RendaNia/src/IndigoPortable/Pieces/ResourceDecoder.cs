@@ -145,7 +145,7 @@ namespace App
                         }
                     }
 
-                    _msCrypto.Position = 0;
+                    _msCrypto.SetLength(0);
 
                     // Create decryption stream.
                     ICryptoTransform _ctDecryptor = des.CreateDecryptor();
@@ -205,7 +205,7 @@ namespace App
                             }
                         }
 
-                        _msCompression.Position = 0;
+                        _msCompression.SetLength(0);
 
                         DeflateStream _dsDecompressionStream =
                             new DeflateStream(_sNewStream,

@@ -1,0 +1,9 @@
+namespace RendaNia.Diagramming.Connectors
+{
+    /// <summary>
+    /// A line that connects two diagram shapes.
+    /// </summary>
+    public interface IShapeConnector
+    {
+    }
+}
