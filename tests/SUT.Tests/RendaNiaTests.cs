@@ -1,6 +1,9 @@
+using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using RendaNia;
+using RendaNia.SessionLogger;
 using RendaNia.UIComponents;
 using Xunit;
 
@@ -48,6 +51,66 @@ namespace SUT.Tests
             byte[] shorter = new byte[] { 9, 9, 9 };
             Assert.Equal(longer, App.ResourceDecoder.DecodeResource(0, CompressedResource(longer)));
             Assert.Equal(shorter, App.ResourceDecoder.DecodeResource(0, CompressedResource(shorter)));
+        }
+
+        [Fact]
+        public void SessionIsSavedAsZipAndOldestIsRemovedPastTheLimit()
+        {
+            string appData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string sessions = Path.Combine(appData, "Sessions");
+            Directory.CreateDirectory(appData);
+            string report = Path.Combine(appData, "report.txt");
+            File.WriteAllText(report, "transfer done");
+            try
+            {
+                SessionLogger.MaxSessionAmount = 2;
+                SessionLogger.StartNewSession(appData);
+                SessionLogger.AddFileToSession(report);
+                SessionLogger.SaveCurrentSession();
+                string first = Directory.GetFiles(sessions, "*.zip").Single();
+                using (ZipArchive zip = ZipFile.OpenRead(first))
+                {
+                    Assert.NotNull(zip.GetEntry("report.txt"));
+                    Assert.NotNull(zip.GetEntry("UserSessionInfo.xml"));
+                }
+
+                for (int i = 0; i < 2; i++)
+                {
+                    SessionLogger.StartNewSession(appData);
+                    SessionLogger.SaveCurrentSession();
+                }
+                string[] kept = Directory.GetFiles(sessions, "*.zip");
+                Assert.Equal(2, kept.Length);
+                Assert.DoesNotContain(first, kept);
+            }
+            finally
+            {
+                Directory.Delete(appData, true);
+            }
+        }
+
+        [Fact]
+        public void SessionStartRemovesOldFoldersAndCorruptZips()
+        {
+            string appData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string sessions = Path.Combine(appData, "Sessions");
+            string old = Path.Combine(sessions, "Session 2000-01-01 00-00-00 " + Guid.NewGuid());
+            string recent = Path.Combine(sessions, "Session " + DateTime.Now.ToString(UserSession.DateTimeFormat) + " " + Guid.NewGuid());
+            Directory.CreateDirectory(old);
+            Directory.CreateDirectory(recent);
+            File.WriteAllText(Path.Combine(sessions, "Session broken.zip"), "not a zip");
+            try
+            {
+                SessionLogger.MaxSessionAmount = 2;
+                SessionLogger.StartNewSession(appData);
+                Assert.False(Directory.Exists(old));
+                Assert.True(Directory.Exists(recent));
+                Assert.Empty(Directory.GetFiles(sessions, "*.zip"));
+            }
+            finally
+            {
+                Directory.Delete(appData, true);
+            }
         }
     }
 }
