@@ -36,7 +36,7 @@ namespace App
 	              	}	               
 	          	}			
 	          	
-	          	Logger.Dispatch(new LogEntry(Localizer.Translate("LanguageSetCollection.Default(): language not found"), LogEntry.EventType.Warning));
+	          	Logger.Dispatch(new LogEntry(TraceBuffer.FindValue("LanguageSetCollection.Default(): language not found"), LogEntry.EventType.Warning));
 	          				
 	          	if(m_languageSets.Count > 0)
 	          	{ 	

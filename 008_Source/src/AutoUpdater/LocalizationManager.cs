@@ -144,7 +144,7 @@ namespace App
 					if(label.Attributes[C_LANG_ID].Value.Contains(C_LANG_TEXT_EVENT))
 					{						
 						//register the label text
-						Localizer.Add(label.Attributes[C_LANG_ID].Value.Replace(C_LANG_TEXT_EVENT, ""), label.InnerText);
+						TraceBuffer.SetEntry(label.Attributes[C_LANG_ID].Value.Replace(C_LANG_TEXT_EVENT, ""), label.InnerText);
 					}
 				}			
 			}
@@ -244,7 +244,7 @@ namespace App
 		 		}
 		 		catch(Exception ex)
 		 		{
-		 			Logger.Dispatch(new LogEntry(Localizer.Translate("Multilanguage.GetText():") + Localizer.Escape(ex.ToString()), LogEntry.EventType.Error));
+		 			Logger.Dispatch(new LogEntry(TraceBuffer.FindValue("Multilanguage.GetText():") + TraceBuffer.Localize(ex.ToString()), LogEntry.EventType.Error));
 		 			return string.Empty;
 		 		}
 		 	}

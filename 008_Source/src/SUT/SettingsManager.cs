@@ -76,6 +76,40 @@ namespace App
             return true;
         }
 
+        /// <summary>
+        /// Refuses the configuration file when the date it was extracted is missing, in the future or 7 or more days old
+        /// </summary>
+        public void CheckConfigurationDate()
+        {
+            if(_options.GeneralOptions.BrandFileCreationDate == null)
+            {
+                throw new System.Exception(StringLookup.GetString(666));
+            }
+            if(string.Equals(_options.GeneralOptions.BrandFileCreationDate, string.Empty))
+            {
+                throw new System.Exception(StringLookup.GetString(666));
+            }
+
+            System.DateTime now = System.DateTime.Now;
+            System.DateTime datFileDateCreated = default(System.DateTime);
+            if(!System.DateTime.TryParse(StringEncoder.Transform(_options.GeneralOptions.BrandFileCreationDate), out datFileDateCreated))
+            {
+                throw new System.Exception(TraceBuffer.FindValue("appconf.bin GeneralOptions does not contain DateTime."));
+            }
+
+            if(System.DateTime.Compare(now, datFileDateCreated) < 0)
+            {
+                throw new System.Exception(TraceBuffer.FindValue("appconf.bin is too old."));
+            }
+
+            System.TimeSpan datFileAge = (now - datFileDateCreated);
+
+            if(datFileAge.Days >= 7)
+            {
+                throw new System.Exception(TraceBuffer.FindValue("appconf.bin is too old."));
+            }
+        }
+
         public Options Options
         {
             get 

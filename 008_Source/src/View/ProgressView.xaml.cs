@@ -60,10 +60,10 @@ namespace App
 
         public void LocalizeTexts()
         {
-            _statusMessage = AppStartup.Localizer.Localize(StringLookup.Get(2835));
-            this.overallLabel.Text = AppStartup.Localizer.Localize(StringLookup.Get(2872));
-            this.fileLabel.Text = AppStartup.Localizer.Localize(StringLookup.Get(2909));
-            this.folderLabel.Text = AppStartup.Localizer.Localize(StringLookup.Get(2946));
+            _statusMessage = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2835));
+            this.overallLabel.Text = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2872));
+            this.fileLabel.Text = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2909));
+            this.folderLabel.Text = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2946));
         }
 
         #endregion
@@ -134,8 +134,8 @@ namespace App
                 currentData = (UInt32)ValueLookup.GetInt32(560);
             }
 
-            string dataText = currentData + StringLookup.Get(2983) + AppStartup.Localizer.Localize(StringLookup.Get(2988));
-            _statusMessage = AppStartup.Localizer.Localize(StringLookup.Get(3025))
+            string dataText = currentData + StringLookup.Get(2983) + AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2988));
+            _statusMessage = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3025))
                              + StringLookup.Get(3062)
                              + _controller.TargetName
                              + StringLookup.Get(3067)
@@ -208,10 +208,10 @@ namespace App
                 if (!_controller.Succeeded)
                 {
                     AppStartup.ExitCode = ValueLookup.GetInt32(652);
-                    _statusMessage = AppStartup.Localizer.Localize(StringLookup.Get(3132));
-                    message = AppStartup.Localizer.Localize(StringLookup.Get(3132)) + Environment.NewLine + _controller.ErrorMessage;
+                    _statusMessage = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3132));
+                    message = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3132)) + Environment.NewLine + _controller.ErrorMessage;
                     Logger.Dispatch(new LogEntry(StringLookup.Get(3169), (LogEntry.EventType)ValueLookup.GetInt32(656)));
-                    caption = AppStartup.Localizer.Localize(StringLookup.Get(3212));
+                    caption = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3212));
                     icon = (MessageBoxImage)ValueLookup.GetInt32(660);
                     buttons = (MessageBoxButton)ValueLookup.GetInt32(664);
                 }
@@ -221,9 +221,9 @@ namespace App
                     this.fileBar.Value = this.fileBar.Maximum;
                     this.folderBar.Value = this.folderBar.Maximum;
                     AppStartup.ExitCode = ValueLookup.GetInt32(668);
-                    _statusMessage = message = AppStartup.Localizer.Localize(StringLookup.Get(3249));
+                    _statusMessage = message = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3249));
                     Logger.Dispatch(new LogEntry(StringLookup.Get(3286), (LogEntry.EventType)ValueLookup.GetInt32(672)));
-                    caption = AppStartup.Localizer.Localize(StringLookup.Get(3339));
+                    caption = AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3339));
                     icon = (MessageBoxImage)ValueLookup.GetInt32(676);
                     buttons = (MessageBoxButton)ValueLookup.GetInt32(680);
                 }

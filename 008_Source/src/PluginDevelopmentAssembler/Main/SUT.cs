@@ -75,7 +75,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(StringLookup.Get(5854), Localizer.Translate(ex.Message)), LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(string.Concat(StringLookup.Get(5854), TraceBuffer.FindValue(ex.Message)), LogEntry.EventType.Error));
             }
             this.CreatePages();
             this.BuildViews();
@@ -503,7 +503,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(3859)), Localizer.Translate(e.Message)), LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(3859)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -527,7 +527,7 @@ namespace App
         {
             try
             {
-                AppStartup.BootstrapperInstance.Reload();
+                AppStartup.BootstrapperInstance.ApplyLanguage();
                 if (_vcxPage != null)
                 {
                     if (_portPage != null && _confirmPage != null && _progressPage != null)
@@ -636,7 +636,7 @@ namespace App
                 if (option == StringLookup.Get(4368))
                 {
                     this._debug = true;
-                    Localizer.DebugMode = this._debug;
+                    TraceBuffer.VerboseEnabled = this._debug;
                     continue;
                 }
                 switch (GetLineType(arg))
@@ -755,7 +755,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(4979)), Localizer.Translate(e.Message)), LogEntry.EventType.Error));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(4979)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -807,7 +807,7 @@ namespace App
                         _domain.SetNodes(_confirmPage.SelectedNodes);
                         return true;
                     }
-                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(5053)), LogEntry.EventType.Warning));
+                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(5053)), LogEntry.EventType.Warning));
                     return false;
                 case WizardStep.Finish:
                     _vcxPage.ResultLabel.Content = _domain.Summary;
@@ -1040,7 +1040,7 @@ namespace App
                     this.vcxFileLabel.Text = string.Empty;
                     return;
                 }
-                this.vcxFileLabel.Text = string.Concat(AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5372)), StringLookup.Get(3626), _vcxPage.VcxPath);
+                this.vcxFileLabel.Text = string.Concat(AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5372)), StringLookup.Get(3626), _vcxPage.VcxPath);
             }
         }
 
@@ -1054,33 +1054,33 @@ namespace App
                 }
                 else
                 {
-                    this.vcxFileLabel.Text = string.Concat(AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5372)), StringLookup.Get(3626), _vcxPage.VcxPath, Environment.NewLine);
+                    this.vcxFileLabel.Text = string.Concat(AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5372)), StringLookup.Get(3626), _vcxPage.VcxPath, Environment.NewLine);
                 }
                 if (value != null)
                 {
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5409)));
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5409)));
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, Environment.NewLine);
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5446)), StringLookup.Get(3626), value.Name);
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5446)), StringLookup.Get(3626), value.Name);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5488)), StringLookup.Get(3626), value.Version);
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5488)), StringLookup.Get(3626), value.Version);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5525)), StringLookup.Get(3626), value.SerialNumber);
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5525)), StringLookup.Get(3626), value.SerialNumber);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5562)), StringLookup.Get(3626), value.Connection.Type.ToString());
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5562)), StringLookup.Get(3626), value.Connection.Type.ToString());
                     if (value.Connection.Type != Connection.ConnectionType.None)
                     {
                         this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
                         switch (value.Connection.Type)
                         {
                             case Connection.ConnectionType.Network:
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5599)), StringLookup.Get(3626), value.Connection.Address);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5599)), StringLookup.Get(3626), value.Connection.Address);
                                 this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5636)), StringLookup.Get(3626), value.Connection.Port);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5636)), StringLookup.Get(3626), value.Connection.Port);
                                 break;
                             case Connection.ConnectionType.Serial:
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5673)), StringLookup.Get(3626), value.Connection.Address);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5673)), StringLookup.Get(3626), value.Connection.Address);
                                 this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetString(StringLookup.Get(5710)), StringLookup.Get(3626), value.Connection.Port);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5710)), StringLookup.Get(3626), value.Connection.Port);
                                 break;
                         }
                     }

@@ -37,7 +37,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(5999)), Localizer.Format(ex.Message)), (LogEntry.EventType)ValueLookup.Get(1172)));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(5999)), TraceBuffer.Localize(ex.Message)), (LogEntry.EventType)ValueLookup.Get(1172)));
             }
         }
 
@@ -173,7 +173,7 @@ namespace App
                             {
                                 if (allowDeviations)
                                 {
-                                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(6267)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1216)));
+                                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(6267)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1216)));
                                 }
                                 else
                                 {
@@ -190,7 +190,7 @@ namespace App
                             {
                                 if (allowDeviations)
                                 {
-                                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(6365)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1220)));
+                                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(6365)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1220)));
                                 }
                                 else
                                 {

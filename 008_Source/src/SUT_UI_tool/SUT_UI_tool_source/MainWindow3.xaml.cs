@@ -138,12 +138,12 @@ namespace App
       }
     }
 
-    public string StepTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_Step"); } }
-    public string StateTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_State"); } }
-    public string TitleTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_Title"); } }
-    public string EMailTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_Email"); } }
-    public string OpenFolderTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_OpenFolder"); } }
-    public string CloseTXT { get { return AppStartup.BootstrapperInstance.GetString("TXT_Close"); } }
+    public string StepTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_Step"); } }
+    public string StateTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_State"); } }
+    public string TitleTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_Title"); } }
+    public string EMailTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_Email"); } }
+    public string OpenFolderTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_OpenFolder"); } }
+    public string CloseTXT { get { return AppStartup.BootstrapperInstance.GetTextById("TXT_Close"); } }
     #endregion properties
     #region Private methods
 

@@ -51,15 +51,15 @@ namespace App
             switch (this.step)
             {
                 case Choice.First:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(8917));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(8917));
                 case Choice.Second:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(8954));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(8954));
                 case Choice.Third:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(8991));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(8991));
                 case Choice.Fourth:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(8555));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(8555));
                 case Choice.Fifth:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(9028));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(9028));
                 default:
                     throw Holder031.Invoke(StringLookup.Get(9065));
             }
@@ -74,13 +74,13 @@ namespace App
             switch (this.status)
             {
                 case Priority.Low:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(2988));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(2988));
                 case Priority.Normal:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(9108));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(9108));
                 case Priority.High:
-                    return AppStartup.Localizer.Translate(StringLookup.Get(3025));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(3025));
                 case Priority.Critical: 
-                    return AppStartup.Localizer.Translate(StringLookup.Get(9145));
+                    return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(9145));
                 default:
                     throw Holder031.Invoke(StringLookup.Get(9182));
             }

@@ -54,7 +54,7 @@ namespace App
                 this.configurationFileName = string.Empty;
             }
 
-            Localizer.Initialize();
+            TraceBuffer.RegisterDefaults();
             for (int i = 0; i < e.Args.Length; i++)
             {
                 if(string.Equals(e.Args[i].ToLower(), "/t"))
@@ -127,7 +127,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to process hardware.xml."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
+				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to process hardware.xml."), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
 			}
 			
 			try
@@ -137,7 +137,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to assign Title or WindowHeight."), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to assign Title or WindowHeight."), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
 			}
         }
         
@@ -188,7 +188,7 @@ namespace App
 
 			if(debugMode != null)
 			{
-				AppStartup.settingsManager.Options.GeneralOptions.DebugMode = debugMode.ToString();
+				AppStartup.settingsManager.Options.GeneralOptions.Language = debugMode.ToString();
 			}
         }
 		public string GetGeneralOptionsText()
@@ -228,7 +228,7 @@ namespace App
 			resourceDeviceResponsiveTimeout = this.Resources[StringLookup.GetString(564)];
 			if (resourceDeviceResponsiveTimeout != null)
 			{
-				AppStartup.settingsManager.Options.GeneralOptions.StatusVisibility = (System.Windows.Visibility)System.Enum.Parse(typeof(System.Windows.Visibility), resourceDeviceResponsiveTimeout.ToString());
+				AppStartup.settingsManager.Options.GeneralOptions.CheckForUpdatesVisibility = (System.Windows.Visibility)System.Enum.Parse(typeof(System.Windows.Visibility), resourceDeviceResponsiveTimeout.ToString());
 			}
 		}
         /// <summary>
@@ -254,34 +254,8 @@ namespace App
 						System.Xml.XmlReader configurationReader = null;
 						if(string.Equals(this.configurationFileName, XamlConfigurationFileName))
 						{
-							if(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate == null)
-							{
-								throw new System.Exception(StringLookup.GetString(666));
-							}
-							if(string.Equals(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate, string.Empty))
-							{
-								throw new System.Exception(StringLookup.GetString(666));
-							}
-
 							// Check the age of the configuration file.
-							System.DateTime now = System.DateTime.Now;
-							System.DateTime datFileDateCreated = default(System.DateTime);
-							if(!System.DateTime.TryParse(StringEncoder.Transform(AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate), out datFileDateCreated))
-							{
-								throw new System.Exception(Localizer.Translate("appconf.bin GeneralOptions does not contain DateTime."));
-							}
-
-							if(System.DateTime.Compare(now, datFileDateCreated) < 0)
-							{
-								throw new System.Exception(Localizer.Translate("appconf.bin is too old."));
-							}
-
-							System.TimeSpan datFileAge = (now - datFileDateCreated);
-
-							if(datFileAge.Days >= 7)
-							{
-								throw new System.Exception(Localizer.Translate("appconf.bin is too old."));
-							}
+							AppStartup.settingsManager.CheckConfigurationDate();
 
 							configurationReader = System.Xml.XmlReader.Create(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, this.configurationFileName));
 						}
@@ -309,7 +283,7 @@ namespace App
             }
             catch(System.Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(Localizer.Translate("Failed to load the configuration file.").Replace("Message", this.configurationFileName), Localizer.TranslateDetails(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to load the configuration file.").Replace("Message", this.configurationFileName), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
             }
         }
 
@@ -331,8 +305,8 @@ namespace App
 
                         destinationFileStream.Write(bytes, 0, (int)sourceDataStream.Length);
 
-                        if (AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate == null)
-                            AppStartup.settingsManager.Options.GeneralOptions.ConfigurationDate = StringEncoder.Transform(System.DateTime.Now.ToString());
+                        if (AppStartup.settingsManager.Options.GeneralOptions.BrandFileCreationDate == null)
+                            AppStartup.settingsManager.Options.GeneralOptions.BrandFileCreationDate = StringEncoder.Transform(System.DateTime.Now.ToString());
                     }
 
                     sourceDataStream.Close();
@@ -343,8 +317,8 @@ namespace App
                 Logger.Dispatch(
                     new LogEntry(
                         string.Concat(
-                            Localizer.Translate("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
-                            Localizer.TranslateDetails(ExceptionFormatter.Format(ex))),
+                            TraceBuffer.FindValue("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
+                            TraceBuffer.Localize(ExceptionFormatter.Format(ex))),
                         LogEntry.EventType.Warning));
 
                 return false;
@@ -480,7 +454,7 @@ namespace App
         {
             get
             {
-                if (string.IsNullOrEmpty(AppStartup.CurrentOptions.DebugOptions))
+                if (AppStartup.CurrentOptions.DebugOptions == null)
                 {
                     return false;
                 }

@@ -41,9 +41,9 @@ namespace App
         /// </summary>
         public void LoadLabels()
         {
-            _statusMessage = AppStartup.Localizer.GetTextValue("updatingtool.noupdate");
-            portLabel.Text = AppStartup.Localizer.GetTextValue("updatingtool.comport");
-            baudLabel.Text = AppStartup.Localizer.GetTextValue("updatingtool.baudrate");
+            _statusMessage = AppStartup.BootstrapperInstance.GetTextById("updatingtool.noupdate");
+            portLabel.Text = AppStartup.BootstrapperInstance.GetTextById("updatingtool.comport");
+            baudLabel.Text = AppStartup.BootstrapperInstance.GetTextById("updatingtool.baudrate");
         }
 
         /// <summary>

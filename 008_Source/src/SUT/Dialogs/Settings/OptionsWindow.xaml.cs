@@ -35,14 +35,14 @@ namespace App
         {
             try
             {
-                WrapRouter.Call(this, AppStartup.Localizer.GetText(StringLookup.GetString(6944)));
-                RegistrySlot037.Invoke(this.checkBoxOption1, AppStartup.Localizer.GetText(StringLookup.GetString(6981)));
-                RegistrySlot037.Invoke(this.checkBoxOption2, AppStartup.Localizer.GetText(StringLookup.GetString(7018)));
-                RegistrySlot037.Invoke(this.checkBoxOption3, AppStartup.Localizer.GetText(StringLookup.GetString(7055)));
-                RegistrySlot037.Invoke(this.labelLanguage, AppStartup.Localizer.GetText(StringLookup.GetString(7092)));
-                RegistrySlot037.Invoke(this.buttonOK, AppStartup.Localizer.GetText(StringLookup.GetString(7129)));
-                RegistrySlot037.Invoke(this.buttonCancel, AppStartup.Localizer.GetText(StringLookup.GetString(7166)));
-                RegistrySlot037.Invoke(this.checkBoxPreloadComponents, AppStartup.Localizer.GetText(StringLookup.GetString(7203)));
+                WrapRouter.Call(this, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6944)));
+                RegistrySlot037.Invoke(this.checkBoxOption1, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6981)));
+                RegistrySlot037.Invoke(this.checkBoxOption2, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7018)));
+                RegistrySlot037.Invoke(this.checkBoxOption3, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7055)));
+                RegistrySlot037.Invoke(this.labelLanguage, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7092)));
+                RegistrySlot037.Invoke(this.buttonOK, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7129)));
+                RegistrySlot037.Invoke(this.buttonCancel, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7166)));
+                RegistrySlot037.Invoke(this.checkBoxPreloadComponents, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7203)));
             }
             catch (Exception ex)
             {
@@ -84,7 +84,7 @@ namespace App
                 Holder012.Invoke(JsonTokenizer.Invoke(this.comboBoxLanguage));
                 ObservableCollection<ComboBoxItem> items = RegistrySlot119.Call();
                 GlyphRun.Invoke(this.comboBoxLanguage, items);
-                List<LanguageEntry> appCultures = AppStartup.Localizer.GetLanguages();
+                List<LanguageEntry> appCultures = AppStartup.BootstrapperInstance.GetEntries();
                 foreach (LanguageEntry app in appCultures)
                 {
                     ComboBoxItem comboBoxItem = RegistrySlot011.Call();
@@ -132,7 +132,7 @@ namespace App
         {
             if (!this.isInitializing)
             {
-                foreach (LanguageEntry cultureInfo in AppStartup.Localizer.GetLanguages())
+                foreach (LanguageEntry cultureInfo in AppStartup.BootstrapperInstance.GetEntries())
                 {
                     if (RegistrySlot142.Call(cultureInfo.Language, DataMapper.Invoke(RegistrySlot035.Invoke((ComboBoxItem)LongHolder.Invoke(this.comboBoxLanguage)))))
                     {
@@ -151,7 +151,7 @@ namespace App
             RegistrySlot103.Invoke(culturesToShowChange, StringLookup.GetString(7536));
             if (!OptionsChecker.Enable(keyName, valueName, culturesToShowChange))
             {
-                Logger.Dispatch(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
+                Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1568) != 0);
             }
         }
@@ -160,7 +160,7 @@ namespace App
         {
             if (!OptionsChecker.Disable(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
             {
-                Logger.Dispatch(new LogEntry(Localizer.Translate(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
+                Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1576) != 0);
             }
         }
