@@ -1,4 +1,4 @@
-using PELDEBEX.CommUtils;
+using FileHandler;
 
 namespace App
 {
@@ -8,7 +8,7 @@ namespace App
 
 		private int mTableNo;
 		private int mModuleNo;
-		private AppIdFile mVBNFile;
+		private VBNFile mVBNFile;
 		private DataSetTextSerializer mVDBFile;
         private string mName;
 
@@ -16,7 +16,7 @@ namespace App
 
         #region Constructors
         
-        public ModuleDescriptor(int tableNo, int moduleNo, AppIdFile vbnFile, string name)
+        public ModuleDescriptor(int tableNo, int moduleNo, VBNFile vbnFile, string name)
         {
 		    TableNo=tableNo;
 		    ModuleNo=moduleNo;
@@ -43,7 +43,7 @@ namespace App
 			get { return mModuleNo; }
 			set { mModuleNo = value; }
 		}
-        public AppIdFile VBNFile
+        public VBNFile VBNFile
         {
             get { return mVBNFile; }
             set { mVBNFile = value; }

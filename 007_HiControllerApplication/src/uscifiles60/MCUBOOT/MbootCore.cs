@@ -1,6 +1,5 @@
 using System.IO.Ports;
-using VFC.CommInterfaces;
-using VFC.Serial;
+using CommInterfaces;
 
 
 namespace Mboot

@@ -1,4 +1,4 @@
-using PELDEBEX.CommInterfaces;
+using CommInterfaces;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,4 @@
 using System;
-using PELDEBEX.Serial;
-using PELDEBEX.CommUtils;
 
 namespace App.Bootloader
 {
@@ -51,7 +49,7 @@ namespace App.Bootloader
             }
             // Finally, set the checksum of the frame (always located
             // at the end of the frame)
-            block[block.Length - 1] = m_FCSAlgo.CalcFCS8(block, (uint)(block.Length - 1));
+            block[block.Length - 1] = m_FCSAlgo.ComputeChecksum(block, (uint)(block.Length - 1));
 
             return block;
         }
@@ -84,7 +82,7 @@ namespace App.Bootloader
         }
 
         private byte[] m_Data;
-        Q_Link_2_FCS8 m_FCSAlgo = new Q_Link_2_FCS8();
+        ChecksumCalculator m_FCSAlgo = new ChecksumCalculator();
 
         #region Constructors
 

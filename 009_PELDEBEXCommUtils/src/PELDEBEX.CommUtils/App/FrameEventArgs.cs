@@ -1,0 +1,11 @@
+using System;
+
+namespace App
+{
+    /// <summary>
+    /// Arguments of the DeviceChanged event of DeviceChangeWatcher.
+    /// </summary>
+    public class FrameEventArgs : EventArgs
+    {
+    }
+}
