@@ -376,16 +376,11 @@ namespace EMI
 
             byte[] rawData;
             bool success = readIOValueInternal(slot, table, 12, 0, out rawData);
-            if (!success || rawData.Length < 2)
+            if (!success)
             {
                 return success;
             }
-            data = new byte[rawData.Length - 1]; // don't include error code byte
-            // Data values begin at data[1] (data[0] contains error code)
-            for (int i = 0; i < data.Length; i++)
-            {
-                data[i] = rawData[i + 1];
-            }
+            data = rawData; // the error code byte is already left out
             return true;
         }
 

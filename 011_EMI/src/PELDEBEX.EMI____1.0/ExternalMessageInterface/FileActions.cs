@@ -29,8 +29,8 @@ namespace EMI
             }
             else
             {//delete individual file
-                m_EMI.DeleteFile(path);
-                return true;
+                if (m_EMI.DeleteFile(path))
+                    return true;
             }
             LogDebugInfo("Failed to delete file " + path + ".");
             return false;

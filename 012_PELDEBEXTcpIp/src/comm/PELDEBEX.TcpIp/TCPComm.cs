@@ -174,7 +174,7 @@ namespace TcpIp
             {
                 byte[] messageBuffer = message.DataField;
 
-                if (m_Settings.m_MaxUnAckedMessages >= m_UnackedMessages)
+                if (m_UnackedMessages >= m_Settings.m_MaxUnAckedMessages)
                 {
                     m_Stream.Write(messageBuffer, 0, messageBuffer.Length);
                 }
