@@ -1,27 +1,28 @@
 using System;
 using System.IO.Ports;
 using App;
+using CommInterfaces;
 
 namespace Serial
 {
     [Serializable]
-    public class SerialComm : SerialComponentBase
+    public class SerialComm : IDataLinkLayer
     {
         #region Member Variables
         SerialPortHandle m_sp;          // Associated communication port
-        PortSettings m_spSettings;      // Saved settings for the Port
+        SerialPortSettings m_spSettings;      // Saved settings for the Port
         byte[] m_iReceivedMessage;
         #endregion
 
         //-----------------------------------------------------------------
         // Externals
-        public event EventHandler DataReceived;
-        public event EventHandler ErrorReceived;
-        public event ErrorInfoHandler ErrorInfo;
+        public event EventHandler DataReceivedEvent;
+        public event EventHandler ErrorReceivedEvent;
+        public event ErrorEventDelegate ErrorInfoEvent;
 		//-----------------------------------------------------------------
 		
 
-        public SerialComm(PortSettings spSettings)
+        public SerialComm(SerialPortSettings spSettings)
         {
             m_spSettings = spSettings;
             SetPort();                  // Configure port
@@ -46,29 +47,30 @@ namespace Serial
             m_sp.Parity = m_spSettings.Parity;          
             m_sp.DataBits = m_spSettings.DataBits;      
             m_sp.StopBits = m_spSettings.StopBits;      
-            m_sp.ReadBufferSize = m_spSettings.ReadTimeout;  
-            m_sp.ReadTimeout = m_spSettings.WriteTimeout;        
+            m_sp.ReadTimeout = m_spSettings.ReadTimeout;  
+            m_sp.WriteTimeout = m_spSettings.WriteTimeout;        
         }
 
         //-----------------------------------------------------------------
         // Generate error
 		void ExceptionEvent(string sMessage)
         {
-			if (ErrorInfo != null)
-				ErrorInfo(this, "" + sMessage);
+			if (ErrorInfoEvent != null)
+				ErrorInfoEvent(this, "" + sMessage);
         }
 
         //-----------------------------------------------------------------
         // Start
-        public void Reset()
+        public void OpenPort()
         {
             // Reset port parameters
+            ClosePort();
             SetPort();
             m_sp.Open();
         }
         //-----------------------------------------------------------------
         // Stop
-        public void Close()
+        public void ClosePort()
         {
             try
             {
@@ -101,9 +103,10 @@ namespace Serial
         }
         //-----------------------------------------------------------------
         // Re-apply the port settings
-        public void ApplySettings(object newSettings)
+        public void EditSettings(object newSettings)
         {
             bool bWasOpen = false;
+            m_spSettings = (SerialPortSettings)newSettings;
             try
             {
                 if (m_sp != null)
@@ -116,7 +119,7 @@ namespace Serial
                         m_sp.DiscardOutBuffer();
                         m_sp.DiscardInBuffer();
                         // Close port
-                        Close();
+                        ClosePort();
                     }
 
                     // Set new port values
@@ -142,7 +145,7 @@ namespace Serial
         }
         //-----------------------------------------------------------------
         // Get Device Type
-        public Type GetPortType()
+        public Type GetCommType()
         {
             return typeof(SerialComm);
         }
@@ -154,7 +157,7 @@ namespace Serial
         }
         //-----------------------------------------------------------------
         // Writes data to serial port
-        public void Write(OutgoingMessage data)
+        public void Transmit(IMediaMessage data)
         {
             try
             {
@@ -163,7 +166,7 @@ namespace Serial
                     lock (m_sp)
                     {
                         // Transfer in chunks of 256 in that specific case
-                        if ((data.m_iDataToSend.Length > 256) & (m_spSettings.BaudRate == 115200))
+                        if ((data.DataField.Length > 256) & (m_spSettings.BaudRate == 115200))
                         {
                             int iOffset = 0;
                             int iSize;
@@ -171,17 +174,17 @@ namespace Serial
                             do
                             {
                                 iSize = 256;
-                                if (data.m_iDataToSend.Length - iOffset < iSize)
+                                if (data.DataField.Length - iOffset < iSize)
                                 {
-                                    iSize = data.m_iDataToSend.Length - iOffset;
+                                    iSize = data.DataField.Length - iOffset;
                                 }
-                                m_sp.Write( data.m_iDataToSend, iOffset, iSize);
+                                m_sp.Write( data.DataField, iOffset, iSize);
                                 iOffset += iSize;
-                            } while (iOffset < data.m_iDataToSend.Length);
+                            } while (iOffset < data.DataField.Length);
                         }
                         else // Normal mode
                         {
-                            m_sp.Write( data.m_iDataToSend, 0, data.m_iDataToSend.Length);
+                            m_sp.Write( data.DataField, 0, data.DataField.Length);
                         }
                     }
                 }
@@ -221,9 +224,9 @@ namespace Serial
 						}
                         break;
                 }
-                if (ErrorReceived != null)
+                if (ErrorReceivedEvent != null)
                 {
-                    ErrorReceived(this, e);
+                    ErrorReceivedEvent(this, e);
                 }
             }
             catch (Exception ex)
@@ -257,9 +260,9 @@ namespace Serial
                         default:
                             break;
                     }
-                    if (DataReceived != null)			// RAISE EVENT when Port receives Data
+                    if (DataReceivedEvent != null)			// RAISE EVENT when Port receives Data
                     {
-                        DataReceived(this, e);
+                        DataReceivedEvent(this, e);
                     }
                 }
 
