@@ -77,6 +77,7 @@ namespace DriveStandIn
         private readonly Dictionary<byte, FileStream> m_files = new Dictionary<byte, FileStream>();
         private byte m_nextHandle = 1;
         private TcpListener m_listener;
+        private UdpClient m_scan;
         private volatile bool m_stopped;
 
         /// <summary>
@@ -109,7 +110,9 @@ namespace DriveStandIn
             drive.m_listener = new TcpListener(address, settings.Port);
             drive.m_listener.Start();
             drive.Port = ((IPEndPoint)drive.m_listener.LocalEndpoint).Port;
+            drive.m_scan = new UdpClient(new IPEndPoint(address, drive.Port));
             Run(drive.Accept);
+            Run(drive.AnswerScans);
             if (settings.SerialPort != "")
                 drive.Serve(new FileStream(settings.SerialPort, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1));
             return drive;
@@ -122,6 +125,7 @@ namespace DriveStandIn
         {
             m_stopped = true;
             m_listener.Stop();
+            m_scan.Close();
             lock (m_links)
                 foreach (Link link in m_links)
                     link.Stream.Dispose();
@@ -144,6 +148,26 @@ namespace DriveStandIn
                     TcpClient client = m_listener.AcceptTcpClient();
                     client.NoDelay = true;
                     Serve(client.GetStream());
+                }
+            }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        // Answers the configurator's scan request (stubs/ConfiguratorClient) with IP, MAC and brand (NUL-ended)
+        private void AnswerScans()
+        {
+            try
+            {
+                while (!m_stopped)
+                {
+                    IPEndPoint host = new IPEndPoint(IPAddress.Any, 0);
+                    m_scan.Receive(ref host);
+                    List<byte> answer = new List<byte>(IPAddress.Parse(m_settings.Address).GetAddressBytes());
+                    foreach (string part in m_settings.MAC.Split(':', '-'))
+                        answer.Add(Convert.ToByte(part, 16));
+                    answer.AddRange(Encoding.ASCII.GetBytes(m_settings.Brand + "\0"));
+                    m_scan.Send(answer.ToArray(), answer.Count, host);
                 }
             }
             catch (SocketException) { }

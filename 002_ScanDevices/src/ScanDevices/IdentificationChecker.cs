@@ -62,7 +62,7 @@ namespace DeviceScan
             {
                 if (device.MCode == mCode && device.DeviceType == deviceType)
                 {
-                    name = device.Description;
+                    name = device.Description ?? device.DescriptionNumber.ToString();
                     type = device.Brand + " " + device.DriveTypeName;
                     brand = device.Brand;
 					driveType = device.DriveType;

@@ -49,6 +49,7 @@ namespace DeviceScan
 		//scanner variables
 		private bool m_scanning = false;
 		private Thread m_scannerThread;
+		private volatile bool m_closed = false;
 
         //selection
         private List<TargetDevice> m_SelectedList = new List<TargetDevice>();
@@ -285,7 +286,7 @@ namespace DeviceScan
 		/// close all connections when windows is closing
 		/// </summary>
 		private void Window_Closed(object sender, EventArgs e) {
-			if (m_scannerThread.ThreadState != ThreadState.Aborted) m_scannerThread.Abort();
+			m_closed = true; // ends the scanner thread (Thread.Abort is not supported on .NET)
 			if (m_client != null) m_client.Close();
 			CloseHMIs();
 			
@@ -310,7 +311,7 @@ namespace DeviceScan
         /// </summary>
         private void ScannerTread() {
 
-            while (true)
+            while (!m_closed)
             {
                 if (m_initSerials)
                 {
@@ -330,6 +331,7 @@ namespace DeviceScan
 
                             SerialPortSettings sSetting = new SerialPortSettings();
                             sSetting.PortName = serialPort;
+                            sSetting.BaudRate = settings.BaudRate;
                             HMIMain hmi = new HMIMain(new SerialComm(sSetting));
                             connection.HMIConnection = hmi;
 
@@ -361,6 +363,7 @@ namespace DeviceScan
                         lock (m_ethernetTargets)
                         {
                             m_ethernetTargets.Remove(target);
+                            i--;
                         }
                         try
                         {

@@ -246,7 +246,7 @@ namespace ConfigClient
 
         private void ScanRequestCallback(IntPtr target, int code, int status)
         {
-            var msgCode = status;
+            var msgCode = code;
             switch (msgCode)
             {
                 case ConfiguratorClientWrapp64.CALLBACK_START:

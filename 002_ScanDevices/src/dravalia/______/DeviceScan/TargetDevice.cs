@@ -1,8 +1,7 @@
 using System;
 using System.Linq;
-using VFC.CommInterfaces;
-using VFC.Serial;
-using VFC;
+using CommInterfaces;
+using Serial;
 
 namespace DeviceScan
 {
