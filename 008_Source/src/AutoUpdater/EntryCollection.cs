@@ -30,7 +30,7 @@ namespace App
 			{
 				foreach(LanguageEntry lc in m_languageSets)
 				{			    
-	            	if(lc.FileName == AppStartup.CurrentOptions.GeneralOptions.ToString())              
+	            	if(lc.FileName == AppStartup.CurrentOptions.GeneralOptions.Language)              
 	              	{                	  	    
 	                	return lc;
 	              	}	               
@@ -44,11 +44,11 @@ namespace App
 	          		{
 	          			if(((AppStartup)Application.Current).GetGeneralOptionsText() == entry.FileName)
 	          			{
-	          				AppStartup.CurrentOptions.GeneralOptions.SetValue(entry.FileName);
+	          				AppStartup.CurrentOptions.GeneralOptions.Language = entry.FileName;
 	          				return entry;
 	          			}
 	          		}
-	          		AppStartup.CurrentOptions.GeneralOptions.SetValue(m_languageSets[0].FileName);                       
+	          		AppStartup.CurrentOptions.GeneralOptions.Language = m_languageSets[0].FileName;                       
 					return m_languageSets[0];	
 	          	}	          
 	      		throw new Exception(Language.getLabel(999));

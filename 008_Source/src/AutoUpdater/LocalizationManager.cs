@@ -26,7 +26,7 @@ namespace App
 				m_languageSetCollection = new EntryCollection();
 				
 				m_strLanguageFolderPath = Path.Combine(
-					Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "Lang" + Path.DirectorySeparatorChar);
+					AppDomain.CurrentDomain.BaseDirectory, "Lang" + Path.DirectorySeparatorChar);
 			}
 			catch(Exception ex)
 			{
@@ -132,7 +132,7 @@ namespace App
 				doc.XmlResolver = null;
 				doc.Load(filePath);
 				
-				strID = C_LANG_TEXT_EVENT;
+				strID = C_LANG_LANGUAGE;
 				languageLabels = doc.SelectSingleNode(strID);
 				if (languageLabels == null)
 				{

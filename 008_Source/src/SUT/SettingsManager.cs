@@ -110,6 +110,48 @@ namespace App
             }
         }
 
+        /// <summary>
+        /// Writes the embedded configuration to the given folder as appconf.xaml and dates it
+        /// </summary>
+        public bool ExtractConfiguration(string targetDirectory)
+        {
+            string fullPath = System.IO.Path.Combine(targetDirectory, AppStartup.XamlConfigurationFileName);
+
+            try
+            {
+                System.IO.Stream sourceDataStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringLookup.GetString(615));
+                if (sourceDataStream != null)
+                {
+                    using (System.IO.FileStream destinationFileStream = System.IO.File.Create(fullPath))
+                    {
+                        byte[] bytes = new byte[sourceDataStream.Length];
+
+                        int bytesRead = sourceDataStream.Read(bytes, 0, (int)sourceDataStream.Length);
+
+                        destinationFileStream.Write(bytes, 0, (int)sourceDataStream.Length);
+
+                        if (_options.GeneralOptions.BrandFileCreationDate == null)
+                            _options.GeneralOptions.BrandFileCreationDate = StringEncoder.Transform(System.DateTime.Now.ToString());
+                    }
+
+                    sourceDataStream.Close();
+                }
+            }
+            catch (System.IO.IOException ex)
+            {
+                Logger.Dispatch(
+                    new LogEntry(
+                        string.Concat(
+                            TraceBuffer.FindValue("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
+                            TraceBuffer.Localize(ExceptionFormatter.Format(ex))),
+                        LogEntry.EventType.Warning));
+
+                return false;
+            }
+
+            return true;
+        }
+
         public Options Options
         {
             get 

@@ -50,9 +50,9 @@ namespace App{
                 Width = 500;
                 DocumentBox.Visibility = Visibility.Collapsed;
             }
-            if (!string.IsNullOrEmpty(AppStartup.StatusMessage))
+            if (!string.IsNullOrEmpty(AppStartup.Copyright))
             {
-                StatusText.Text = AppStartup.StatusMessage;
+                StatusText.Text = AppStartup.Copyright;
             }
         }
 

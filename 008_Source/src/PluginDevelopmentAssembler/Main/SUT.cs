@@ -360,7 +360,7 @@ namespace App
             if (Logger.Entries.Count > 0)
             {
                 this.Cursor = Cursors.Wait;
-                Window view = new EventReportView(this.Domain, null, (XmlDataProvider)this.FindResource(StringLookup.Get(495)), EventReportView.ReportType.TargetEvents, this.Debug);
+                Window view = new RendaNia.EventReporting.EventReportingView(null, (XmlDataProvider)this.FindResource(StringLookup.Get(495)), RendaNia.EventReporting.EventReportingView.EventReportingParent.SUT, this.Title);
                 this.Cursor = Cursors.Arrow;
                 view.Owner = this;
                 bool? result = view.ShowDialog();
@@ -497,7 +497,7 @@ namespace App
                 AppStartup.TemporaryFiles.Add(updateFile);
                 settings.XMLFile(updateFile);
                 Process updateProcess = new Process();
-                updateProcess.StartInfo.Arguments = string.Concat(StringLookup.Get(3823), updateFile, StringLookup.Get(3067), AppStartup.CurrentOptions.GeneralOptions.UpdateChannel.ToString());
+                updateProcess.StartInfo.Arguments = string.Concat(StringLookup.Get(3823), updateFile, StringLookup.Get(3067), AppStartup.CurrentOptions.GeneralOptions.Language);
                 updateProcess.StartInfo.FileName = string.Concat(System.IO.Path.GetDirectoryName(settings.Path), StringLookup.Get(3826));
                 updateProcess.Start();
             }
@@ -798,8 +798,8 @@ namespace App
                 case WizardStep.Start:
                     return _domain.OpenVcx(_vcxPage.VcxPath);
                 case WizardStep.Configure:
-                    _domain.Settings.Interface = _portPage.SelectedInterface;
-                    _domain.Settings.Channel = _portPage.SelectedChannel;
+                    _domain.Settings.Interface = _portPage.ComPort;
+                    _domain.Settings.Channel = _portPage.BaudRate;
                     return _domain.Configure(_debug, _autoScan);
                 case WizardStep.Confirm:
                     if (_confirmPage.SelectedNodes != null)
@@ -1060,27 +1060,27 @@ namespace App
                 {
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5409)));
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, Environment.NewLine);
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5446)), StringLookup.Get(3626), value.Name);
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5446)), StringLookup.Get(3626), value.DriveName);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5488)), StringLookup.Get(3626), value.Version);
+                    this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5488)), StringLookup.Get(3626), value.DriveType);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5525)), StringLookup.Get(3626), value.SerialNumber);
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
                     this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5562)), StringLookup.Get(3626), value.Connection.Type.ToString());
-                    if (value.Connection.Type != Connection.ConnectionType.None)
+                    if (value.Connection.Type != Connection.ConnectionType.Unknown)
                     {
                         this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
                         switch (value.Connection.Type)
                         {
-                            case Connection.ConnectionType.Network:
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5599)), StringLookup.Get(3626), value.Connection.Address);
+                            case Connection.ConnectionType.Ethernet:
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5599)), StringLookup.Get(3626), value.Connection.Port);
                                 this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5636)), StringLookup.Get(3626), value.Connection.Port);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5636)), StringLookup.Get(3626), value.Connection.EthernetPort);
                                 break;
                             case Connection.ConnectionType.Serial:
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5673)), StringLookup.Get(3626), value.Connection.Address);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5673)), StringLookup.Get(3626), value.Connection.Port);
                                 this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, StringLookup.Get(5483));
-                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5710)), StringLookup.Get(3626), value.Connection.Port);
+                                this.vcxFileLabel.Text = string.Concat(this.vcxFileLabel.Text, AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(5710)), StringLookup.Get(3626), value.Connection.Device);
                                 break;
                         }
                     }

@@ -2,7 +2,7 @@ namespace App
 {
     public partial class AppStartup : System.Windows.Application
     {
-        private const string XamlConfigurationFileName = "appconf.xaml";
+        internal const string XamlConfigurationFileName = "appconf.xaml";
         private const string BinaryConfigurationFileName = "appconf.bin";
         private string configurationFileName;
         private bool processArguments;
@@ -32,7 +32,7 @@ namespace App
 
         private static System.Collections.Generic.List<string> cachedFileList = new System.Collections.Generic.List<string>();
 
-        private static string settingsFilePath = string.Concat(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), @"DRAVEVIO\ServiceUtility3\Settings.xml");
+        private static string settingsFilePath = string.Concat(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), @"\DRAVEVIO\ServiceUtility3\Settings.xml");
 
         private static SettingsManager settingsManager = new SettingsManager();
         private static LocalizationManager localizationManager = new LocalizationManager();
@@ -111,9 +111,9 @@ namespace App
 						if(AppStartup.CachedFileList.Count > (i + 1))
 						{
 							string targetDirectory = AppStartup.CachedFileList[i + 1];
-							if(this.ExtractConfiguration(targetDirectory))
+							if(AppStartup.settingsManager.ExtractConfiguration(targetDirectory))
 							{
-								this.LoadSettingsFile();
+								this.SaveSettingsFile();
 								System.Environment.Exit(0);
 							}
 						}
@@ -288,51 +288,12 @@ namespace App
         }
 
 
-        private bool ExtractConfiguration(string targetDirectory)
-        {
-            string fullPath = System.IO.Path.Combine(targetDirectory, XamlConfigurationFileName);
-
-            try
-            {
-                System.IO.Stream sourceDataStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringLookup.GetString(615));
-                if (sourceDataStream != null)
-                {
-                    using (System.IO.FileStream destinationFileStream = System.IO.File.Create(fullPath))
-                    {
-                        byte[] bytes = new byte[sourceDataStream.Length];
-
-                        int bytesRead = sourceDataStream.Read(bytes, 0, (int)sourceDataStream.Length);
-
-                        destinationFileStream.Write(bytes, 0, (int)sourceDataStream.Length);
-
-                        if (AppStartup.settingsManager.Options.GeneralOptions.BrandFileCreationDate == null)
-                            AppStartup.settingsManager.Options.GeneralOptions.BrandFileCreationDate = StringEncoder.Transform(System.DateTime.Now.ToString());
-                    }
-
-                    sourceDataStream.Close();
-                }
-            }
-            catch (System.IO.IOException ex)
-            {
-                Logger.Dispatch(
-                    new LogEntry(
-                        string.Concat(
-                            TraceBuffer.FindValue("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
-                            TraceBuffer.Localize(ExceptionFormatter.Format(ex))),
-                        LogEntry.EventType.Warning));
-
-                return false;
-            }
-
-            return true;
-        }
-
-        public void LoadSettingsFile()
+        public void SaveSettingsFile()
         {
             bool success = AppStartup.settingsManager.SaveSettings(AppStartup.settingsFilePath);
         }
 
-        public void ValidateSettingsFile()
+        public void LoadSettingsFile()
         {
             bool success = AppStartup.settingsManager.LoadSettings(AppStartup.settingsFilePath);
         }
@@ -498,7 +459,7 @@ namespace App
         {
             get
             {
-                return AppStartup.settingsFilePath;
+                return AppStartup.BuildLogPath();
             }
         }
 

@@ -18,6 +18,7 @@ namespace DeviceScan
 
         public string MCode { get { return GetAsString(DriveIdentity.WelvoviaCode); } }
         public ushort DeviceType { get { return DriveIdentity.DeviceType; } }
+        public string SerialNumber { get { return GetAsString(DriveIdentity.SerialNumber); } }
 
         public TargetDevice(Connection connection)
         {

@@ -55,6 +55,15 @@ namespace SUT.Settings
           }
         }
 
+        /// <summary>
+        /// Port, baud rate and timeout that preselect the connection (0 = not given)
+        /// </summary>
+        public UInt32 Port { get; set; }
+
+        public UInt32 BaudRate { get; set; }
+
+        public UInt32 Timeout { get; set; }
+
         public UInt32 FileSendBlockSize
         {
             get
