@@ -36,16 +36,16 @@ namespace App
             extraTextValue = String.Empty;
             folder = node;
             optional = optionalItem;
-            Selected = node.Selected;
+            Selected = node.IsChecked;
             if (node.IsRadio)
             {
                 radio = (0 != 1);
                 radioGroupNumber = node.RadioGroup;
             }
             else
-                Enabled = node.Enabled;
+                Enabled = node.IsEditable;
 
-            if (node.Disabled)
+            if (node.IsLocked)
                 Enabled = 0 != 0;
             if (node.Hidden)
                 Visibility = Visibility.Hidden;
@@ -55,7 +55,7 @@ namespace App
         private string FindModulePath()
         {
             string b = string.Empty;
-            foreach (ConfigItem vcxitem in folder.Items)
+            foreach (ConfigItem vcxitem in folder.Children)
             {
                 if (vcxitem is ModuleItem)
                 {
@@ -77,6 +77,7 @@ namespace App
             set
             {
                 selected = value;
+                folder.IsChecked = value;
                 if (selected)
                     if (true == radio)
                         if (null != selectionChanged)
@@ -128,7 +129,7 @@ namespace App
         }
         public string PackageName
         {
-            get { return folder.Package.Name; }
+            get { return folder.Package.PackageName; }
         }
         public bool Radio
         {

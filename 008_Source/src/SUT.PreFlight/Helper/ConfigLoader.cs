@@ -37,7 +37,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(Localizer.GetText(StringLookup.Get(5999)), Localizer.Format(ex.Message)), (LogEntry.EventType)ValueLookup.Get(1172)));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(5999)), TraceBuffer.Localize(ex.Message)), (LogEntry.EventType)ValueLookup.Get(1172)));
             }
         }
 
@@ -112,11 +112,11 @@ namespace App
                     ((ConfigNode)child).IsChecked = isChecked;
                     if (isChecked)
                     {
-                        Log(string.Concat(StringLookup.Get(6102), ((ConfigItem)node).FullPath, StringLookup.Get(6131)));
+                        Log(string.Concat(StringLookup.Get(6102), child.FullPath, StringLookup.Get(6131)));
                     }
                     else
                     {
-                        Log(string.Concat(StringLookup.Get(6102), ((ConfigItem)node).FullPath, StringLookup.Get(6189)));
+                        Log(string.Concat(StringLookup.Get(6102), child.FullPath, StringLookup.Get(6189)));
                     }
                     SetChildrenChecked((ConfigNode)child, isChecked);
                 }
@@ -173,7 +173,7 @@ namespace App
                             {
                                 if (allowDeviations)
                                 {
-                                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(6267)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1216)));
+                                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(6267)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1216)));
                                 }
                                 else
                                 {
@@ -190,7 +190,7 @@ namespace App
                             {
                                 if (allowDeviations)
                                 {
-                                    Logger.Dispatch(new LogEntry(Localizer.GetText(StringLookup.Get(6365)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1220)));
+                                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(6365)).Replace(StringLookup.Get(6286), ((ConfigItem)node).FullPath), (LogEntry.EventType)ValueLookup.Get(1220)));
                                 }
                                 else
                                 {
@@ -378,11 +378,11 @@ namespace App
                 SettingLine general = (SettingLine)sections[StringLookup.Get(6506)];
                 if (general.GetValue(StringLookup.Get(6519)) == string.Empty)
                 {
-                    options.Workspace.Settings.Caption = StringLookup.Get(6528);
+                    options.Workspace.Settings.Interface = StringLookup.Get(6528);
                 }
                 else
                 {
-                    options.Workspace.Settings.Caption = string.Concat(StringLookup.Get(6537), general.GetValue(StringLookup.Get(6519)));
+                    options.Workspace.Settings.Interface = string.Concat(StringLookup.Get(6537), general.GetValue(StringLookup.Get(6519)));
                 }
                 if (general.GetValue(StringLookup.Get(6544)) == string.Empty)
                 {

@@ -53,12 +53,12 @@ namespace App
         {
             portComboBox.Items.Clear();
             // Get the supported interfaces from scan file.
-            String[] interfaces = _parent._scanFile.GetSupportedInterfaces();
+            String[] interfaces = _parent._scanFile.SerialPortFriendlyNames;
             bool bFirst = true;
 
             foreach (string curInterface in interfaces)
             {
-                string CurrentCom = _parent._scanFile.ParseToReadableString(curInterface);
+                string CurrentCom = _parent._scanFile.GetSerialPortName(curInterface);
                 // Populate the combo box.
                 ComboBoxItem soft_intf_item = new ComboBoxItem();
                 soft_intf_item.Content = curInterface;
@@ -68,7 +68,7 @@ namespace App
                     portComboBox.SelectedItem = soft_intf_item;
                 }
 
-                if (CurrentCom == _parent._scanFile.Port)
+                if (CurrentCom == _parent._scanFile.PortName)
                 {
                     portComboBox.SelectedItem = soft_intf_item;
                     bFirst = true;
@@ -92,7 +92,7 @@ namespace App
         {
             baudComboBox.Items.Clear();
             // Get the distinct baud rates from scan file.
-            Int32[] baudRates = _parent._scanFile.GetSupportedBaudRates();
+            Int32[] baudRates = _parent._scanFile.BaudRateOptions;
             bool bFirst = true;
 
             foreach (Int32 curRate in baudRates)
@@ -143,7 +143,7 @@ namespace App
                     return _comPort;
                 }
                 ComboBoxItem selectedItem = (ComboBoxItem)portComboBox.Items[portComboBox.SelectedIndex];
-                AppStartup.CurrentOptions.CommOptions.ComPort = _parent._scanFile.ParseToReadableString((string)selectedItem.Content);
+                AppStartup.CurrentOptions.CommOptions.ComPort = _parent._scanFile.GetSerialPortName((string)selectedItem.Content);
                 return AppStartup.CurrentOptions.CommOptions.ComPort;
             }
         }
