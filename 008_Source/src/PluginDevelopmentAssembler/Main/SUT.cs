@@ -1013,6 +1013,29 @@ namespace App
             get { return _debug; }
         }
 
+        // The run's options as the configuration file loader names them
+        bool IRuntimeOptions.Verbose
+        {
+            get { return Debug; }
+        }
+
+        DomainContext IRuntimeOptions.Workspace
+        {
+            get { return Domain; }
+        }
+
+        string IRuntimeOptions.OutputPath
+        {
+            get { return Outputfile; }
+            set { Outputfile = value; }
+        }
+
+        bool IRuntimeOptions.AutoStart
+        {
+            get { return Shutdown; }
+            set { Shutdown = value; }
+        }
+
         public bool AutoScan
         {
             get
