@@ -5,6 +5,10 @@ namespace App
         Low,
         Normal,
         High,
-        Critical
+        Critical,
+        // the states of an export step (MainWindow3, StepStatusViewModel)
+        Succeeded = Low,
+        Running = High,
+        Failed = Critical
     }
 }

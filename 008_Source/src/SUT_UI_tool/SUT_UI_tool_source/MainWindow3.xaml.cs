@@ -17,7 +17,7 @@ using System.Windows.Threading;
 using SUT_Domain;
 using ToolUpdater;
 using SystemUpdateTool;
-using DeviceScanTool;
+using DeviceScan;
 
 namespace App
 {
@@ -58,7 +58,7 @@ namespace App
     {
       if (this.backgroundThread != null)
       {
-        this.backgroundThread.Abort();
+        this.backgroundThread.Interrupt();
         this.backgroundThread.Join();
       }
     }
@@ -231,7 +231,7 @@ namespace App
           }
         }
       }
-      catch (ThreadAbortException)
+      catch (ThreadInterruptedException)
       {
       }
     }
@@ -262,7 +262,7 @@ namespace App
     {
       foreach (StepStatusViewModel s in Steps)
       {
-        if (s.Label == stepNumber)
+        if (s.StepEnum == stepNumber)
         {
           return s;
         }
@@ -278,17 +278,33 @@ namespace App
         Directory.Delete(logFolder, true);
       }
       DirectoryInfo dirInfo = Directory.CreateDirectory(logFolder);
-      List<FileInfo> filenames = dirInfo.GetFiles().ToList<FileInfo>();
-      foreach (FileInfo file in filenames)
-      {
-        File.Move(file.FullName, Path.Combine(logFolder, file.Name));
-      }
+      List<FileInfo> filenames = SettingsWrapper.CollectLogFiles(AppStartup.BuildLogPath(), logFolder);
       if (filenames.Count == 0)
       {
         Logger.Record(new LogEntry(string.Format("{0} does not contain any files", logFolder), LogEntry.EventType.Message));
         Directory.Delete(logFolder, true);
         logFolder = string.Empty;
       }
+    }
+
+    /// <summary>
+    /// Scans for devices (002's scan window) and puts the export together: the devices chosen and the collected
+    /// log files, in the export folder's attachment folder
+    /// </summary>
+    private void RunDeviceScan()
+    {
+      DeviceScanView scan = new DeviceScanView(true, new List<string> { (string)Application.Current.Resources["IDS_CUSTOMIZATION_BRANDID"] }, DeviceManager.DeviceIdentifications, null, null, true, true);
+      scan.Owner = this;
+      scan.ShowDialog();
+      string exportFolder = Path.Combine(SettingsWrapper.GetTempPath(), string.Concat(AppStartup.GetProductName(), " ", DateTime.Now.ToString("yyyy-MM-dd HH.mm.ss")));
+      string attachments = Path.Combine(exportFolder, SettingsWrapper.GetMailAttachmentFolderName());
+      Directory.CreateDirectory(attachments);
+      File.WriteAllLines(Path.Combine(attachments, "Devices.txt"), scan.SelectedList.Select(d => string.Join("\t", d.DriveName, d.DriveType, d.Brand, d.Connection.Port, d.Connection.Device)));
+      foreach (string file in Directory.GetFiles(logFolder))
+      {
+        File.Copy(file, Path.Combine(attachments, Path.GetFileName(file)));
+      }
+      folder = exportFolder;
     }
 
     #endregion private methods
