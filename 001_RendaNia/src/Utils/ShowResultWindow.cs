@@ -44,6 +44,16 @@ namespace App
 			_buttons = buttons;
 		}
 
+		/// <summary>
+		/// Constructor 3: Same as above, but also lets caller specify the MessageBoxImage.
+		/// </summary>
+		public MessageDialog(Window parentWnd, string message, string caption,
+			MessageBoxButton buttons, MessageBoxImage icon)
+			: this(parentWnd, message, caption, buttons)
+		{
+			_icon = icon;
+		}
+
 		// -----------------------------------------------------------------
 		// Public method, returning the dialog's result
 		// -----------------------------------------------------------------

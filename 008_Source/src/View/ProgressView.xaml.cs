@@ -12,7 +12,7 @@ namespace App
     {
         #region Events
 
-        public event CompletionCallback NextViewEvent;
+        public event CompletionCallback Completed;
 
         #endregion
 
@@ -241,16 +241,16 @@ namespace App
                     return;
                 }
 
-                MessageBoxResult result = MessageDialog.Show(Application.Current.MainWindow, message, caption, buttons, icon);
+                MessageBoxResult result = new MessageDialog(Application.Current.MainWindow, message, caption, buttons, icon).Show();
                 if ((int)result == ValueLookup.GetInt32(684))
                 {
                     SessionHolder.Call(mainWindow);
                     return;
                 }
 
-                if (NextViewEvent != null)
+                if (Completed != null)
                 {
-                    NextViewEvent();
+                    Completed();
                 }
             }
         }

@@ -34,7 +34,7 @@ namespace App
             PopulateFilePathComboBox();
             PopulateBaudRateCombobox();
         }
-        public event CompletionCallback NextViewEvent;
+        public event CompletionCallback Completed;
 
         /// <summary>
         /// Sets the different controls usern interafce text to the current language
@@ -53,12 +53,12 @@ namespace App
         {
             portComboBox.Items.Clear();
             // Get the supported interfaces from scan file.
-            String[] interfaces = _parent._scanFile.GetSupportedInterfaces();
-            bool bFirst = true;
+            String[] interfaces = _parent._scanFile.SerialPortFriendlyNames;
+            bool bFirst = false;
 
             foreach (string curInterface in interfaces)
             {
-                string CurrentCom = _parent._scanFile.ParseToReadableString(curInterface);
+                string CurrentCom = _parent._scanFile.GetSerialPortName(curInterface);
                 // Populate the combo box.
                 ComboBoxItem soft_intf_item = new ComboBoxItem();
                 soft_intf_item.Content = curInterface;
@@ -68,7 +68,7 @@ namespace App
                     portComboBox.SelectedItem = soft_intf_item;
                 }
 
-                if (CurrentCom == _parent._scanFile.Port)
+                if (CurrentCom == _parent._scanFile.PortName)
                 {
                     portComboBox.SelectedItem = soft_intf_item;
                     bFirst = true;
@@ -92,8 +92,8 @@ namespace App
         {
             baudComboBox.Items.Clear();
             // Get the distinct baud rates from scan file.
-            Int32[] baudRates = _parent._scanFile.GetSupportedBaudRates();
-            bool bFirst = true;
+            Int32[] baudRates = _parent._scanFile.BaudRateOptions;
+            bool bFirst = false;
 
             foreach (Int32 curRate in baudRates)
             {
@@ -117,6 +117,18 @@ namespace App
             }
         }
 
+
+        /// <summary>
+        /// Fills the combo boxes again each time the page is shown (ports may have been plugged in since)
+        /// </summary>
+        private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (IsVisible)
+            {
+                PopulateFilePathComboBox();
+                PopulateBaudRateCombobox();
+            }
+        }
 
         #region Public Fields
 
@@ -143,7 +155,7 @@ namespace App
                     return _comPort;
                 }
                 ComboBoxItem selectedItem = (ComboBoxItem)portComboBox.Items[portComboBox.SelectedIndex];
-                AppStartup.CurrentOptions.CommOptions.ComPort = _parent._scanFile.ParseToReadableString((string)selectedItem.Content);
+                AppStartup.CurrentOptions.CommOptions.ComPort = _parent._scanFile.GetSerialPortName((string)selectedItem.Content);
                 return AppStartup.CurrentOptions.CommOptions.ComPort;
             }
         }

@@ -68,7 +68,7 @@ namespace App
                 BindingExpressionBase be3 = RegistrySlot061.Invoke(checkBoxOption3, ToggleButton.IsCheckedProperty, b);
                 LumaFilter.Invoke(checkBoxOption3, Holder032.Invoke(AppStartup.CurrentOptions.GeneralOptions));
                 Holder064.Invoke(checkBoxPreloadComponents,
-                    new bool?(OptionsChecker.IsEnabled(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName()))));
+                    new bool?(RendaNia.StartupRegistryManager.IsRegistryChecked(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName()))));
                 this.FillLanguages();
             }
             catch (Exception ex)
@@ -107,7 +107,7 @@ namespace App
             if (this.okClicked)
             {
                 AppStartup settings = TaskRunner.Call() as AppStartup;
-                settings.ValidateSettingsFile();
+                settings.LoadSettingsFile();
             }
         }
 
@@ -115,7 +115,7 @@ namespace App
         {
             this.okClicked = ValueLookup.GetValue(1552) != 0;
             AppStartup settings = TaskRunner.Call() as AppStartup;
-            settings.LoadSettingsFile();
+            settings.SaveSettingsFile();
             if (this.languageChanged)
             {
                 MainWindow2 mainView = RegistrySlot122.Invoke(TaskRunner.Call()) as MainWindow2;
@@ -149,7 +149,7 @@ namespace App
             string valueName = GridSnapper.Call(Holder144.Call(Holder099.Invoke(RegistrySlot031.Invoke(Holder004.Call()))));
             List<string> culturesToShowChange = RegistrySlot118.Call();
             RegistrySlot103.Invoke(culturesToShowChange, StringLookup.GetString(7536));
-            if (!OptionsChecker.Enable(keyName, valueName, culturesToShowChange))
+            if (!RendaNia.StartupRegistryManager.SetStartupProjectRegistry(keyName, valueName, culturesToShowChange))
             {
                 Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1568) != 0);
@@ -158,7 +158,7 @@ namespace App
 
         private void checkBoxPreloadComponents_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!OptionsChecker.Disable(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
+            if (!RendaNia.StartupRegistryManager.RemoveStartupProjectRegistry(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
             {
                 Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1576) != 0);
