@@ -30,17 +30,18 @@ namespace SUT.Tests
         }
 
         [Fact]
-        public void LogCollectionMovesTheProgramsLogFilesIntoTheCollectionFolder()
+        public void LogCollectionMovesTheProgramsLogFilesAndLeavesTheSettingsFile()
         {
             File.WriteAllText(Path.Combine(m_logs, "SUT.log"), "started");
-            File.WriteAllText(Path.Combine(m_logs, "ErrorLog 01_02_2025 10_00_00.txt"), "error");
+            File.WriteAllText(Path.Combine(m_logs, "SUT.2025-02-01.log"), "earlier");
+            File.WriteAllText(Path.Combine(m_logs, "Settings.xml"), "<UserOptions />");
 
             List<FileInfo> collected = SettingsWrapper.CollectLogFiles(Path.Combine(m_logs, "SUT.log"), m_collected);
 
             Assert.Equal(2, collected.Count);
             Assert.Equal("started", File.ReadAllText(Path.Combine(m_collected, "SUT.log")));
-            Assert.True(File.Exists(Path.Combine(m_collected, "ErrorLog 01_02_2025 10_00_00.txt")));
-            Assert.Empty(Directory.GetFiles(m_logs));
+            Assert.True(File.Exists(Path.Combine(m_collected, "SUT.2025-02-01.log")));
+            Assert.Equal(new[] { Path.Combine(m_logs, "Settings.xml") }, Directory.GetFiles(m_logs));
         }
 
         [Fact]

@@ -112,11 +112,11 @@ namespace App
                     ((ConfigNode)child).IsChecked = isChecked;
                     if (isChecked)
                     {
-                        Log(string.Concat(StringLookup.Get(6102), ((ConfigItem)node).FullPath, StringLookup.Get(6131)));
+                        Log(string.Concat(StringLookup.Get(6102), child.FullPath, StringLookup.Get(6131)));
                     }
                     else
                     {
-                        Log(string.Concat(StringLookup.Get(6102), ((ConfigItem)node).FullPath, StringLookup.Get(6189)));
+                        Log(string.Concat(StringLookup.Get(6102), child.FullPath, StringLookup.Get(6189)));
                     }
                     SetChildrenChecked((ConfigNode)child, isChecked);
                 }
@@ -378,11 +378,11 @@ namespace App
                 SettingLine general = (SettingLine)sections[StringLookup.Get(6506)];
                 if (general.GetValue(StringLookup.Get(6519)) == string.Empty)
                 {
-                    options.Workspace.Settings.Caption = StringLookup.Get(6528);
+                    options.Workspace.Settings.Interface = StringLookup.Get(6528);
                 }
                 else
                 {
-                    options.Workspace.Settings.Caption = string.Concat(StringLookup.Get(6537), general.GetValue(StringLookup.Get(6519)));
+                    options.Workspace.Settings.Interface = string.Concat(StringLookup.Get(6537), general.GetValue(StringLookup.Get(6519)));
                 }
                 if (general.GetValue(StringLookup.Get(6544)) == string.Empty)
                 {

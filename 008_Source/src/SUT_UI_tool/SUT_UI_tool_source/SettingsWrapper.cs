@@ -25,14 +25,15 @@ namespace SystemUpdateTool
     }
 
     /// <summary>
-    /// Moves the program's log files (the files beside the log file it writes) into the given folder
+    /// Moves the program's log files (the files of the log file's kind beside it; the settings file lives there
+    /// too and stays) into the given folder
     /// </summary>
     /// <param name="logFile">the program's log file (AppStartup.BuildLogPath())</param>
     /// <param name="logFolder">the folder that collects them</param>
     /// <returns>the files collected</returns>
     public static List<FileInfo> CollectLogFiles(string logFile, string logFolder)
     {
-      List<FileInfo> filenames = new DirectoryInfo(Path.GetDirectoryName(logFile)).GetFiles().ToList<FileInfo>();
+      List<FileInfo> filenames = new DirectoryInfo(Path.GetDirectoryName(logFile)).GetFiles("*" + Path.GetExtension(logFile)).ToList<FileInfo>();
       foreach (FileInfo file in filenames)
       {
         File.Move(file.FullName, Path.Combine(logFolder, file.Name));
