@@ -34,7 +34,7 @@ namespace App
             PopulateFilePathComboBox();
             PopulateBaudRateCombobox();
         }
-        public event CompletionCallback NextViewEvent;
+        public event CompletionCallback Completed;
 
         /// <summary>
         /// Sets the different controls usern interafce text to the current language
@@ -54,7 +54,7 @@ namespace App
             portComboBox.Items.Clear();
             // Get the supported interfaces from scan file.
             String[] interfaces = _parent._scanFile.SerialPortFriendlyNames;
-            bool bFirst = true;
+            bool bFirst = false;
 
             foreach (string curInterface in interfaces)
             {
@@ -93,7 +93,7 @@ namespace App
             baudComboBox.Items.Clear();
             // Get the distinct baud rates from scan file.
             Int32[] baudRates = _parent._scanFile.BaudRateOptions;
-            bool bFirst = true;
+            bool bFirst = false;
 
             foreach (Int32 curRate in baudRates)
             {
@@ -117,6 +117,18 @@ namespace App
             }
         }
 
+
+        /// <summary>
+        /// Fills the combo boxes again each time the page is shown (ports may have been plugged in since)
+        /// </summary>
+        private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (IsVisible)
+            {
+                PopulateFilePathComboBox();
+                PopulateBaudRateCombobox();
+            }
+        }
 
         #region Public Fields
 
