@@ -8,6 +8,7 @@ using System.Text;
 using System.Xml.Serialization;
 using App;
 using FileHandler;
+using Priority = FileHandler.Priority;
 using Xunit;
 
 namespace SUT.Tests
