@@ -876,7 +876,7 @@ namespace App
         private void CreatePages()
         {
             this._vcxPage = new VcxPathPanel();
-            this._vcxPage.Visibility = Visibility.Hidden;
+            this._vcxPage.Visibility = Visibility.Visible;
             this.pagesGrid.Children.Add(this._vcxPage);
             this._child = this._vcxPage;
             this._portPage = new PortSettingsControl(this._domain);
