@@ -300,6 +300,10 @@ namespace App
       string attachments = Path.Combine(exportFolder, SettingsWrapper.GetMailAttachmentFolderName());
       Directory.CreateDirectory(attachments);
       File.WriteAllLines(Path.Combine(attachments, "Devices.txt"), scan.SelectedList.Select(d => string.Join("\t", d.DriveName, d.DriveType, d.Brand, d.Connection.Port, d.Connection.Device)));
+      foreach (TargetDevice device in scan.SelectedList)
+      {
+        device.CloseConnection();
+      }
       foreach (string file in Directory.GetFiles(logFolder))
       {
         File.Copy(file, Path.Combine(attachments, Path.GetFileName(file)));
