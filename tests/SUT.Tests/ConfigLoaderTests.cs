@@ -9,6 +9,7 @@ namespace SUT.Tests
     /// <summary>
     /// Batch mode: a configuration file read by ConfigLoader into the run's options and the package's selection
     /// </summary>
+    [Collection("Logger")]
     public class ConfigLoaderTests : IDisposable
     {
         private class Options : IRuntimeOptions

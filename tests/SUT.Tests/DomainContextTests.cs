@@ -16,6 +16,7 @@ namespace SUT.Tests
     /// <summary>
     /// DomainContext: a package opened, its nodes confirmed and sent to the drive stand-in over TCP
     /// </summary>
+    [Collection("Logger")]
     public class DomainContextTests : IDisposable
     {
         private readonly string m_folder = Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N"));

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace SUT.Tests
 {
+    [Collection("Logger")]
     public class StartupTests : IDisposable
     {
         private readonly string m_folder = Directory.CreateTempSubdirectory("sut-start").FullName;

@@ -52,7 +52,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Dispatch(new LogEntry(string.Concat("Failed to open ", path, ": ", e.Message), LogEntry.EventType.Error));
+                Logger.Record(new LogEntry(string.Concat("Failed to open ", path, ": ", e.Message), LogEntry.EventType.Error));
                 return false;
             }
         }
@@ -111,7 +111,7 @@ namespace App
             _debug = debug;
             if (string.IsNullOrEmpty(_settings.Interface))
             {
-                Logger.Dispatch(new LogEntry("No interface chosen.", LogEntry.EventType.Warning));
+                Logger.Record(new LogEntry("No interface chosen.", LogEntry.EventType.Warning));
                 return false;
             }
             return true;

@@ -75,7 +75,7 @@ namespace App
             }
             catch (Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(StringLookup.Get(5854), TraceBuffer.FindValue(ex.Message)), LogEntry.EventType.Error));
+                Logger.Record(new LogEntry(string.Concat(StringLookup.Get(5854), TraceBuffer.FindValue(ex.Message)), LogEntry.EventType.Error));
             }
             this.CreatePages();
             this.BuildViews();
@@ -503,7 +503,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(3859)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
+                Logger.Record(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(3859)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -755,7 +755,7 @@ namespace App
             }
             catch (Exception e)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(4979)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
+                Logger.Record(new LogEntry(string.Concat(TraceBuffer.FindValue(StringLookup.Get(4979)), TraceBuffer.FindValue(e.Message)), LogEntry.EventType.Error));
             }
         }
 
@@ -807,7 +807,7 @@ namespace App
                         _domain.SetNodes(_confirmPage.SelectedNodes);
                         return true;
                     }
-                    Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(5053)), LogEntry.EventType.Warning));
+                    Logger.Record(new LogEntry(TraceBuffer.FindValue(StringLookup.Get(5053)), LogEntry.EventType.Warning));
                     return false;
                 case WizardStep.Finish:
                     _vcxPage.ResultLabel.Content = _domain.Summary;

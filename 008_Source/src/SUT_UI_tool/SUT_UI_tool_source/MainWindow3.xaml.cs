@@ -281,7 +281,7 @@ namespace App
       List<FileInfo> filenames = SettingsWrapper.CollectLogFiles(AppStartup.BuildLogPath(), logFolder);
       if (filenames.Count == 0)
       {
-        Logger.Record(new LogEntry(string.Format("{0} does not contain any files", logFolder), LogEntry.EventType.Message));
+        Logger.Dispatch(new LogEntry(string.Format("{0} does not contain any files", logFolder), LogEntry.EventType.Message));
         Directory.Delete(logFolder, true);
         logFolder = string.Empty;
       }

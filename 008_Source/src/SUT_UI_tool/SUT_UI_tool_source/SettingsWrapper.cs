@@ -33,7 +33,12 @@ namespace SystemUpdateTool
     /// <returns>the files collected</returns>
     public static List<FileInfo> CollectLogFiles(string logFile, string logFolder)
     {
-      List<FileInfo> filenames = new DirectoryInfo(Path.GetDirectoryName(logFile)).GetFiles("*" + Path.GetExtension(logFile)).ToList<FileInfo>();
+      DirectoryInfo logDirectory = new DirectoryInfo(Path.GetDirectoryName(logFile));
+      if (!logDirectory.Exists)
+      {
+        return new List<FileInfo>();
+      }
+      List<FileInfo> filenames = logDirectory.GetFiles("*" + Path.GetExtension(logFile)).ToList<FileInfo>();
       foreach (FileInfo file in filenames)
       {
         File.Move(file.FullName, Path.Combine(logFolder, file.Name));

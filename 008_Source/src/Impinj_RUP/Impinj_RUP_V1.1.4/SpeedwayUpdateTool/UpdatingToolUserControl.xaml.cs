@@ -150,7 +150,7 @@ namespace App
         {
             get
             {
-                if (_comPort != String.Empty)
+                if (_comPort != String.Empty || portComboBox.SelectedIndex < 0)
                 {
                     return _comPort;
                 }

@@ -151,7 +151,7 @@ namespace App
             RegistrySlot103.Invoke(culturesToShowChange, StringLookup.GetString(7536));
             if (!RendaNia.StartupRegistryManager.SetStartupProjectRegistry(keyName, valueName, culturesToShowChange))
             {
-                Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
+                Logger.Record(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1568) != 0);
             }
         }
@@ -160,7 +160,7 @@ namespace App
         {
             if (!RendaNia.StartupRegistryManager.RemoveStartupProjectRegistry(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
             {
-                Logger.Dispatch(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
+                Logger.Record(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
                 RegistrySlot041.Invoke(e, ValueLookup.GetValue(1576) != 0);
             }
         }
