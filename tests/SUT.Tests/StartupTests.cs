@@ -48,6 +48,29 @@ namespace SUT.Tests
             Assert.Equal(512u, settings.Options.HMIOptions.MaxMessageSize);
         }
 
+        // The language switch asks the program's application (PresentationFramework stand-in) for its main window.
+        [Fact]
+        public void TextByIdComesInTheChosenLanguageAndASwitchChangesIt()
+        {
+            string second = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lang", "Test.xml");
+            File.WriteAllText(second, "<Language Language=\"Test\"><Text ID=\"lang_text_event_about.title\">Info</Text></Language>");
+            new AppStartup();
+            try
+            {
+                AppStartup.CurrentOptions.GeneralOptions.Language = "Test.xml";
+                AppStartup.BootstrapperInstance.Initialize();
+                Assert.Equal("Info", AppStartup.BootstrapperInstance.GetTextById("about.title"));
+
+                AppStartup.CurrentOptions.GeneralOptions.Language = "English.xml";
+                AppStartup.BootstrapperInstance.ApplyLanguage();
+                Assert.Equal("About", AppStartup.BootstrapperInstance.GetTextById("about.title"));
+            }
+            finally
+            {
+                File.Delete(second);
+            }
+        }
+
         [Fact]
         public void ConfigurationIsTakenOnlyWithinSevenDaysOfItsDate()
         {
