@@ -14,7 +14,7 @@ namespace System.Windows
         public static Application Current { get; private set; }
 
         // no window is opened in the test host
-        public Window MainWindow { get; private set; }
+        public Window MainWindow { get; }
     }
 
     public class FrameworkElement
