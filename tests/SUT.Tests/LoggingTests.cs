@@ -85,12 +85,9 @@ namespace SUT.Tests
             }
         }
 
-        // The report header names the Windows user (WindowsIdentity), which exists only on Windows.
-        [Fact]
+        [WindowsFact]
         public void ReportHoldsTheEntriesAskedFor()
         {
-            if (!OperatingSystem.IsWindows())
-                return;
             Logger.Dispatch(new LogEntry("report error", LogEntry.EventType.Error));
             Logger.Dispatch(new LogEntry("report warning", LogEntry.EventType.Warning));
             string directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -112,6 +109,16 @@ namespace SUT.Tests
             {
                 Directory.Delete(directory, true);
             }
+        }
+    }
+
+    // Skipped outside Windows: the report header names the Windows user (WindowsIdentity), which exists only on Windows.
+    public sealed class WindowsFactAttribute : FactAttribute
+    {
+        public WindowsFactAttribute()
+        {
+            if (!OperatingSystem.IsWindows())
+                Skip = "The report header names the Windows user, which exists only on Windows";
         }
     }
 }

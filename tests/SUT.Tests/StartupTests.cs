@@ -71,6 +71,14 @@ namespace SUT.Tests
             }
         }
 
+        // Help > Contents is enabled only while the manual the main window names stands beside the program
+        [Fact]
+        public void ManualStandsBesideTheProgram()
+        {
+            string help = string.Concat(AppDomain.CurrentDomain.BaseDirectory, "SUT.pdf");
+            Assert.StartsWith("%PDF-", File.ReadAllText(help));
+        }
+
         [Fact]
         public void ConfigurationIsTakenOnlyWithinSevenDaysOfItsDate()
         {

@@ -26,7 +26,7 @@ namespace App
             LinkChecker.Call(this, DelegateFactory.Format(NoticeBoard.Call(ste, StringLookup.GetString(4005))));
             this.LocalizeControls();
             AppStartup settings = TaskRunner.Call() as AppStartup;
-            settings.LoadSettingsFile();
+            settings.SaveSettingsFile();
             this.BindOptions();
             isInitializing = ValueLookup.GetValue(1604) != 0;
         }
