@@ -451,8 +451,11 @@ namespace HMI
 
     {
 
-      // Thread.Abort is not supported on .NET: the threads end their loops
+      // Thread.Abort is not supported on .NET: the threads end their loops, then the session is offline
       m_closed = true;
+      m_transmitterThread.Join();
+      m_receiverThread.Join();
+      m_HMIMode = 0;
       m_HMItimer.Dispose();
 
       m_CommLink.ClosePort();
@@ -491,7 +494,7 @@ namespace HMI
           return (int)SendReceiveResults.Success;
 
 
-        if (m_autobaudingCounter >= timeout) 
+        if (m_autobaudingCounter >= timeout || m_closed) 
           return (int)SendReceiveResults.Timeout;
 
         Thread.Sleep(1);
@@ -594,7 +597,7 @@ namespace HMI
 
       {
 
-        if (m_autobaudingCounter >= timeout)
+        if (m_autobaudingCounter >= timeout || m_closed)
 
         {
 
@@ -914,7 +917,7 @@ namespace HMI
 
 
 
-                while (!m_ACKReceived)
+                while (!m_ACKReceived && !m_closed)
 
                 {
 
@@ -1904,7 +1907,7 @@ namespace HMI
 
         {
 
-          if (m_sendReceiveCounter >= waittimeInMs)
+          if (m_sendReceiveCounter >= waittimeInMs || m_closed)
 
             return (int)SendReceiveResults.Timeout;
 
@@ -1996,7 +1999,7 @@ namespace HMI
 
         {
 
-          if (m_sendReceiveCounter >= waittimeInMs)
+          if (m_sendReceiveCounter >= waittimeInMs || m_closed)
 
             return (int)SendReceiveResults.Timeout;
 

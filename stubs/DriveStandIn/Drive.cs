@@ -1,5 +1,5 @@
 // Stand-in for a drive: the device that the program reaches by HMI frames over TCP (012 TCPComm, port 65381) or a
-// serial line (003 SerialComm), asks through EMI (011) for its identification (object 10), its variables (object 105)
+// serial line (003 SerialComm), asks through EMI (011) for its identification (object 10), its variables (object 105; written by 105 and 11)
 // and its files (object 101), and finds with the configurator's network scan (010). It frames with its own code,
 // written from the HMI protocol, not with the program's classes, so that a fault in the program's framing shows.
 using System;
@@ -66,6 +66,7 @@ namespace DriveStandIn
             public byte Sequence;                        // 2-bit counter of the frames sent
             public int HostSequence = -1;                // 2-bit counter of the last frame received
             public DateTime Heard = DateTime.MinValue;   // when the host was last heard
+            public DateTime Sent = DateTime.MinValue;    // when the drive last wrote to the host
             public List<byte> Message;                   // blocks of the message being received
             public byte Operator, Object, Block;
             public volatile bool Closed;
@@ -184,12 +185,13 @@ namespace DriveStandIn
         }
 
         // While the host is not heard, call it with NULL-M frames (the host's autobaud on a serial line; on TCP the
-        // drive speaks first). Once online the host sends a NULL every 2 s, which the drive ACKs.
+        // drive speaks first). Once online the host sends a NULL every 2 s, which the drive ACKs, and the drive keeps
+        // the link alive from its side too: a NULL-M after a second without frames to the host.
         private void CallHost(Link link)
         {
             while (!m_stopped && !link.Closed)
             {
-                if (DateTime.UtcNow - link.Heard > TimeSpan.FromMilliseconds(2500))
+                if (DateTime.UtcNow - link.Heard > TimeSpan.FromMilliseconds(2500) || DateTime.UtcNow - link.Sent > TimeSpan.FromSeconds(1))
                     SendFrame(link, new List<byte> { (byte)(0x84 | NextSequence(link)), 0x00, 0x00 }, true);
                 Thread.Sleep(200);
             }
@@ -313,7 +315,7 @@ namespace DriveStandIn
                 return;
             byte[] answer;
             lock (m_files)
-                answer = Answer(link.Object, link.Message.ToArray());
+                answer = Answer(link.Operator, link.Object, link.Message.ToArray());
             link.Message = null;
             if (answer != null)
                 SendMessage(link, link.Object, answer);
@@ -362,20 +364,27 @@ namespace DriveStandIn
                 {
                     link.Stream.Write(bytes, 0, bytes.Length);
                     link.Stream.Flush();
+                    link.Sent = DateTime.UtcNow;
                 }
             }
             catch (IOException) { link.Closed = true; }
             catch (ObjectDisposedException) { link.Closed = true; }
         }
 
-        // Answers a request; null leaves it unanswered (objects and commands that the drive does not know)
-        private byte[] Answer(byte obj, byte[] request)
+        // Answers a request; null leaves it unanswered (objects and commands that the drive does not know, writes)
+        private byte[] Answer(byte op, byte obj, byte[] request)
         {
             switch (obj)
             {
                 case 10:
                     return request.Length >= 4 && request[1] == 0x06 ? Identification(request[3]) : null;
+                case 11:                                 // write (WriteVariable): command, u16 index, value
+                    if (op == 0x80 && request.Length >= 3)
+                        WriteVariable((request[1] << 8) + request[2], Encoding.UTF8.GetString(request, 3, request.Length - 3));
+                    return null;
                 case 105:
+                    if (request.Length >= 7 && request[0] == 0x0A)
+                        return SetVariables(request);
                     return request.Length >= 9 && request[0] == 0x09 ? Variables(request) : null;
                 case 101:
                     return request.Length >= 2 ? Files(request) : null;
@@ -405,7 +414,7 @@ namespace DriveStandIn
             List<byte> answer = new List<byte> { 0x00 };
             for (int i = 9; i + 6 <= request.Length; i += 6)
             {
-                string key = ((request[i] << 8) + request[i + 1]) + "/" + ((request[i + 2] << 8) + request[i + 3]) + "/" + ((request[i + 4] << 8) + request[i + 5]);
+                string key = VariableKey(request, i);
                 string value;
                 if (!m_settings.Variables.TryGetValue(key, out value))
                     return new byte[] { 0xFF };          // ERR_ERROR
@@ -415,6 +424,35 @@ namespace DriveStandIn
                 answer.AddRange(bytes);
             }
             return answer.ToArray();
+        }
+
+        // "module/table/row" of the MTR (u16 each, big endian) at request[i]
+        private static string VariableKey(byte[] request, int i)
+        {
+            return ((request[i] << 8) + request[i + 1]) + "/" + ((request[i + 2] << 8) + request[i + 3]) + "/" + ((request[i + 4] << 8) + request[i + 5]);
+        }
+
+        // The variable at index, in the order of the settings, takes the value
+        private void WriteVariable(int index, string value)
+        {
+            List<string> keys = new List<string>(m_settings.Variables.Keys);
+            if (index < keys.Count)
+                m_settings.Variables[keys[index]] = value;
+        }
+
+        // Values as strings (command 10): module, table, row (u16 each) and a NUL-ended value per variable; status
+        private byte[] SetVariables(byte[] request)
+        {
+            for (int i = 7; i + 6 < request.Length; )
+            {
+                string key = VariableKey(request, i);
+                int end = Array.IndexOf(request, (byte)0, i + 6);
+                if (end < 0 || !m_settings.Variables.ContainsKey(key))
+                    return new byte[] { 0xFF };          // ERR_ERROR
+                m_settings.Variables[key] = Encoding.Latin1.GetString(request, i + 6, end - i - 6);
+                i = end + 1;
+            }
+            return new byte[] { 0x00 };
         }
 
         // File commands: echoed command, status (0 OK, 1 failed, 5 end of file / of the listing), data

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using CommInterfaces;
@@ -45,6 +47,17 @@ namespace SUT.Tests
             return condition();
         }
 
+        // After Close a request ends at once, offline, and neither thread of the session is alive
+        internal static void AssertClosed(HMIMain hmi)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            Assert.NotEqual((int)SendReceiveResults.Success, hmi.SendReceive(10, new HMIMessage { DataField = new byte[] { 0 } }, new HMIMessage(), 5000));
+            Assert.True(watch.ElapsedMilliseconds < 1000);
+            Assert.Equal(0, hmi.GetMode());
+            foreach (string thread in new[] { "m_transmitterThread", "m_receiverThread" })
+                Assert.False(((Thread)typeof(HMIMain).GetField(thread, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hmi)).IsAlive);
+        }
+
         [Fact]
         public void HmiStaysOnlineOverKeepAliveAndCloseEndsTheLink()
         {
@@ -52,6 +65,7 @@ namespace SUT.Tests
             Assert.Equal(1, m_hmi.GetMode());
             Assert.Equal(1, m_drive.Hosts);
             m_hmi.Close();
+            AssertClosed(m_hmi);
             Assert.True(WaitFor(() => m_drive.Hosts == 0));
         }
 
@@ -66,12 +80,22 @@ namespace SUT.Tests
         }
 
         [Fact]
-        public void GetVariablesReturnsTheValue()
+        public void GetVariablesReturnsTheValueLastWritten()
         {
+            ExternalMessageInterface2 emi = new ExternalMessageInterface2(m_hmi);
+            List<clsMtr> mtrs = new List<clsMtr> { new clsMtr(301, 80, 7) };
             List<IECDataTypes> types;
             List<byte[]> values;
-            Assert.True(new ExternalMessageInterface2(m_hmi).GetVariables(new List<clsMtr> { new clsMtr(301, 80, 7) }, out types, out values));
+            Assert.True(emi.GetVariables(mtrs, out types, out values));
             Assert.Equal("Pump drive", Encoding.UTF8.GetString(values[0]));
+
+            Assert.True(emi.WriteVariable(0x1F, 0, Encoding.UTF8.GetBytes("Fan drive")));
+            Assert.True(emi.GetVariables(mtrs, out types, out values));
+            Assert.Equal("Fan drive", Encoding.UTF8.GetString(values[0]));
+
+            Assert.True(emi.SetVariablesAsString(mtrs, new List<string> { "Belt drive" }));
+            Assert.True(emi.GetVariables(mtrs, out types, out values));
+            Assert.Equal("Belt drive", Encoding.UTF8.GetString(values[0]));
         }
 
         [Fact]
@@ -118,6 +142,7 @@ namespace SUT.Tests
             byte[] value = null;
             Assert.False(emi.ReadVariable(0x14, 1, 1, ref iecType, ref value));
             Assert.Equal(new[] { "Error: Communication timeout." }, errors);
+            Assert.False(new ExternalMessageInterface2(m_hmi) { TimeoutInMs = 300 }.ResetFC());
         }
     }
 }

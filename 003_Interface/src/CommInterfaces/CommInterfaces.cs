@@ -15,7 +15,7 @@ namespace CommInterfaces
         WrongMessageLength = -8,
         NoConnection = -7,
         Failed = -2,
-        Transmitting = 0,
+        Transmitting = 2,
         Timeout = 1,
         Success = 2
     }

@@ -455,7 +455,7 @@ namespace EMI
             // call protocol, send the Stop command
             int result = m_Comm.SendWriteWithResponse((byte)EMI.ExtMsgInfDefines.Object.INIT_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 
-            if (result != 1)
+            if (result != 2)
             {
                 return false;
             }
