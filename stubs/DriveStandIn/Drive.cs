@@ -1,6 +1,6 @@
 // Stand-in for a drive: the device that the program reaches by HMI frames over TCP (012 TCPComm, port 65381) or a
-// serial line (003 SerialComm), asks through EMI (011) for its identification (object 10), its variables (object 105; written by 105 and 11)
-// and its files (object 101), and finds with the configurator's network scan (010). It frames with its own code,
+// serial line (003 SerialComm), asks through EMI (011) for its identification (object 10), its variables (object 105;
+// written by 105 and 11) and its files (object 101), and finds with the configurator's network scan (010). It frames with its own code,
 // written from the HMI protocol, not with the program's classes, so that a fault in the program's framing shows.
 using System;
 using System.Collections.Generic;
