@@ -3,7 +3,9 @@
  * multicast; this one asks the drives named by the setting CONFIGURATOR_DRIVES (environment, "address:port,...",
  * default 127.0.0.1:65381, this machine) with a UDP scan request, and reports through the callback each one that
  * answers and whose brand passes the message filter. The drive stand-in (stubs/DriveStandIn) answers with its
- * IP (4 bytes), MAC (6 bytes) and brand (NUL-ended). Built with gcc by the test project (SUT.Tests.csproj). */
+ * IP (4 bytes), MAC (6 bytes) and brand (NUL-ended). It keeps the targets found (told apart by MAC) since the last
+ * RemoveAllConfigurations, and reports a new one with CALLBACK_NEW_TARGET_FOUND, one it already holds with
+ * CALLBACK_CONFIGURATION_EXISTS. Built with gcc by the test project (SUT.Tests.csproj). */
 #include <arpa/inet.h>
 #include <stdlib.h>
 #include <string.h>
@@ -14,8 +16,10 @@
 #define DEFSIZE 256
 #define CALLBACK_START 10
 #define CALLBACK_NEW_TARGET_FOUND 20
+#define CALLBACK_CONFIGURATION_EXISTS -20
 #define CALLBACK_END 100
 #define MAX_FILTERS 32
+#define MAX_TARGETS 64
 
 typedef struct { char BrandID[DEFSIZE]; } BrandIDType;
 typedef struct { unsigned char IP[4]; unsigned char MAC[6]; } MainConfigurationType;
@@ -23,12 +27,14 @@ typedef void (*ScanRequestCallback)(void *target, int code, int status);
 
 static BrandIDType filters[MAX_FILTERS];
 static int filterCount;
+static unsigned char targets[MAX_TARGETS][6];
+static int targetCount;
 
 int InitializeLib(void) { filterCount = 0; return 0; }
 int DeinitializeLib(void) { return 0; }
 
-/* Found targets are not kept: each scan reports what answers it */
-void RemoveAllConfigurations(void) { }
+/* Forgets the targets found */
+void RemoveAllConfigurations(void) { targetCount = 0; }
 
 int SetMessageFilter(BrandIDType *ids, int count)
 {
@@ -42,6 +48,18 @@ void SetResponseRequestPacket(unsigned char response) { (void)response; }
 int SetSourceAddress(void *address, unsigned char size) { (void)address; (void)size; return 0; }
 int SetDestinationAddress(void *address, unsigned char size) { (void)address; (void)size; return 0; }
 int SetTargetResponseAddress(void *address, int size, int port) { (void)address; (void)size; (void)port; return 0; }
+
+/* Whether the target is already held; holds it if not */
+static int TargetKnown(const unsigned char *mac)
+{
+    int i;
+    for (i = 0; i < targetCount; i++)
+        if (memcmp(targets[i], mac, 6) == 0)
+            return 1;
+    if (targetCount < MAX_TARGETS)
+        memcpy(targets[targetCount++], mac, 6);
+    return 0;
+}
 
 static int BrandPasses(const char *brand)
 {
@@ -92,7 +110,7 @@ int SendScanRequest(ScanRequestCallback callback)
             continue;
         memcpy(target.IP, reply, 4);
         memcpy(target.MAC, reply + 4, 6);
-        callback(&target, CALLBACK_NEW_TARGET_FOUND, 0);
+        callback(&target, TargetKnown(target.MAC) ? CALLBACK_CONFIGURATION_EXISTS : CALLBACK_NEW_TARGET_FOUND, 0);
     }
     close(sock);
     callback(NULL, CALLBACK_END, 0);

@@ -43,15 +43,20 @@ namespace SUT.Tests
         [Fact]
         public void NetworkScanReportsTheDrive()
         {
-            setenv("CONFIGURATOR_DRIVES", "127.0.0.1:" + m_drive.Port, 1);
+            // a second drive: the wrapper scans twice for each address of this machine, each drive is reported once
+            Drive second = Drive.Start(new DriveSettings { Port = 0, Folder = Path.Combine(m_folder, "second"), MAC = "02:00:00:00:00:08" });
+            setenv("CONFIGURATOR_DRIVES", "127.0.0.1:" + m_drive.Port + ",127.0.0.1:" + second.Port, 1);
             ConfiguratorClientWrapp64 client = new ConfiguratorClientWrapp64();
             List<TargetConfiguration> targets = new List<TargetConfiguration>();
             client.ScanRequestEvent += target => targets.Add(target);
             client.SetMessageFilters(new[] { "PELDEBEX" });
+            client.RemoveAllConfigurations();
             Assert.Equal(ConfiguratorClientWrapp64.CONFIGURATION_SETUP_SUCCESSFUL, client.SendScanRequest());
             Assert.False(client.ISScanning());
-            Assert.Contains(targets, target => target.IP == "127.0.0.1" && target.MAC == "02:00:00:00:00:07");
+            Assert.Single(targets, target => target.IP == "127.0.0.1" && target.MAC == "02:00:00:00:00:07");
+            Assert.Single(targets, target => target.IP == "127.0.0.1" && target.MAC == "02:00:00:00:00:08");
             client.Close();
+            second.Stop();
         }
 
         [Fact]
