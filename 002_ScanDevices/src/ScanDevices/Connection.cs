@@ -25,7 +25,7 @@ namespace DeviceScan
 		}
 		public double TimeFromLastScanInSec {
 			get {
-				TimeSpan time = DateTime.Now.TimeOfDay - m_lastScan.TimeOfDay;
+				TimeSpan time = DateTime.Now.ToUniversalTime() - m_lastScan.ToUniversalTime();
 				return time.TotalSeconds;
 			}	
 		}
