@@ -169,12 +169,16 @@ namespace App {
 
 				var allEntries = AudioQueue.Call();
 
-				foreach (var entry in entries) {
-					SingletonHolder21.Invoke(allEntries, entry);
+				lock (entries) {
+					foreach (var entry in entries) {
+						SingletonHolder21.Invoke(allEntries, entry);
+					}
 				}
 
-				foreach (var sessionEntry in sessionEntries) {
-					SingletonHolder21.Invoke(allEntries, sessionEntry);
+				lock (sessionEntries) {
+					foreach (var sessionEntry in sessionEntries) {
+						SingletonHolder21.Invoke(allEntries, sessionEntry);
+					}
 				}
 
 				allEntries.Sort((left, right) => SingletonHolder1032.Call(SingletonHolder40.Invoke(left), SingletonHolder40.Invoke(right)));
