@@ -64,7 +64,7 @@ namespace App
 
         void AutoCompleteComboBox_DropDownOpened(object sender, EventArgs e)
         {
-            _isKeyboardNavigation = true;
+            _isKeyboardNavigation = false;
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
@@ -135,7 +135,7 @@ namespace App
                 Type type = obj.GetType();
                 PropertyInfo propertyInfo = type.GetProperty(itemData);
                 if (propertyInfo != null)
-                    return propertyInfo.GetValue(obj, null).ToString().IndexOf(textData, 0, propertyInfo.GetValue(obj, null).ToString().Length, StringComparison.CurrentCultureIgnoreCase) > -1;
+                    return Convert.ToString(propertyInfo.GetValue(obj, null)).IndexOf(textData, 0, Convert.ToString(propertyInfo.GetValue(obj, null)).Length, StringComparison.CurrentCultureIgnoreCase) > -1;
             }
 
             return obj.ToString().IndexOf(textData, 0, obj.ToString().Length, StringComparison.CurrentCultureIgnoreCase) > -1;
