@@ -161,7 +161,7 @@ namespace App
                 ColorValue sOpenDTERuleEntry = null;
 
                 // First image
-                lOpenDTERule = new DictionaryFile(UtilkConstants.CONSTS_EVENT_WINDOW_TITLE);
+                lOpenDTERule = new DictionaryFile(UtilkConstants.CONSTS_OPENDTE_IMAGE_ID_1);
                 sOpenDTERuleEntry = new ColorValue(UtilkConstants.CONSTS_OPENDTE_IMAGES_ID_KEY, m_sBaseDirectory + UtilkConstants.CONSTS_OPENDTE_IMAGE_FILE_1);
                 bool bRes1 = lOpenDTERule.Add(sOpenDTERuleEntry);
                 ruleSetId.Add(lOpenDTERule);
