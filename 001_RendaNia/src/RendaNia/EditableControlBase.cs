@@ -227,6 +227,8 @@ namespace App
             ChoiceBox.Width = m_MaximumCharCount;
             ChoiceBox.Style = comboBoxStyle;
             ChoiceBox.PreviewKeyDown += TheComboBox_PreviewKeyDown;
+            ChoiceBox.SelectionChanged += TheComboBox_SelectionChanged;
+            ChoiceBox.LostFocus += TheComboBox_LostFocus;
 
             RootGrid.Children.Add(ChoiceBox);
 
