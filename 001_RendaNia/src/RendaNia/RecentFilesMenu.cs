@@ -94,7 +94,7 @@ namespace App
                 string value = string.Empty;
 
                 pinnedFiles.Clear();
-                for (int i = 0; i < maxFiles; i += 2)
+                for (int i = 0; i < maxFiles * 2; i += 2)
                 {
                     valueName = FilePrefix + i;
                     value = (string)pinnedKey.GetValue(valueName, "");
@@ -162,6 +162,10 @@ namespace App
                 {
                     recentKey.SetValue(FilePrefix + (index++), file);
                 }
+                while (recentKey.GetValue(FilePrefix + index) != null)
+                {
+                    recentKey.DeleteValue(FilePrefix + (index++));
+                }
             }//try
             catch (Exception e)
             {
@@ -178,6 +182,11 @@ namespace App
                 foreach (string file in pinnedFiles)
                 {
                     pinnedKey.SetValue(FilePrefix + index, file);
+                    index += 2;
+                }
+                while (pinnedKey.GetValue(FilePrefix + index) != null)
+                {
+                    pinnedKey.DeleteValue(FilePrefix + index);
                     index += 2;
                 }
             }//try
