@@ -154,7 +154,8 @@ namespace RendaNia.UIComponents
                 if (pi != null)
                 {
                     // Check if property value starts with inputted text.
-                    return pi.GetValue(value, null).ToString().StartsWith(filteredText, false, CultureInfo.CurrentCulture);
+                    object propertyValue = pi.GetValue(value, null);
+                    return propertyValue != null && propertyValue.ToString().StartsWith(filteredText, false, CultureInfo.CurrentCulture);
                 }
             }
 
