@@ -111,7 +111,7 @@ namespace App
 
                         if (found)
                         {
-                            int pos = Convert.ToInt32(OurKey.GetValue(m_MovieStoreValue, "").ToString());
+                            int pos = Convert.ToInt32(OurKey.GetValue(m_MovieStoreValue, m_XmlInitiallySelectedMap).ToString());
                             if (pos == m_XmlInitiallySelectedMap)
                             {
                                 endDialog(true);
@@ -121,6 +121,7 @@ namespace App
                                 optionsComboBox.SelectedIndex = pos;
                                 foundreg = true;
                             }
+                            break;
                         }
                     }
                 }
@@ -161,7 +162,7 @@ namespace App
 
                         if (found)
                         {
-                            int pos = Convert.ToInt32(OurKey.GetValue(m_MovieStoreValue, "").ToString());
+                            int pos = Convert.ToInt32(OurKey.GetValue(m_MovieStoreValue, m_XmlInitiallySelectedMap).ToString());
                             if (pos != m_XmlInitiallySelectedMap)
                             {
                                 return true;
