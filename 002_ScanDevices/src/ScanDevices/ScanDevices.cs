@@ -264,9 +264,12 @@ namespace DeviceScan
                 m_SelectedList.Clear();
                 foreach (TargetDevice target in TargetView.SelectedItems)
                 {
-                    for (int i = 0; i < m_Connections.Count; i++)
+                    lock (m_Connections)
                     {
-                        if (m_Connections[i] == target.Connection) { m_Connections.RemoveAt(i);  break; }
+                        for (int i = 0; i < m_Connections.Count; i++)
+                        {
+                            if (m_Connections[i] == target.Connection) { m_Connections.RemoveAt(i);  break; }
+                        }
                     }
 
                     //saving the selection
@@ -387,9 +390,14 @@ namespace DeviceScan
                 }
 
                 //scan connections
-                for (int i = 0; i < m_Connections.Count; i++)
+                List<Connection> connections;
+                lock (m_Connections)
                 {
-                    Connection Connection = m_Connections[i];
+                    connections = new List<Connection>(m_Connections);
+                }
+                for (int i = 0; i < connections.Count; i++)
+                {
+                    Connection Connection = connections[i];
                     if (Connection.Opened) continue; //device already in list, skip
 
                     HMIMain connection = Connection.HMIConnection;
