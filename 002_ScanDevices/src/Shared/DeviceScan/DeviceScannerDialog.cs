@@ -442,6 +442,7 @@ namespace App.Markers
                     if ( ( sc.Connection.IsInBootMode && this.AllowSelectingDevicesInBootMode ) || !sc.Connection.IsInBootMode )
                     {
                         // The selected connection is handed over and must not be closed here
+                        lock ( this.m_connections )
                         foreach ( DeviceConnection connection in this.m_connections )
                         {
                             if ( connection == sc.Connection )
@@ -579,9 +580,14 @@ namespace App.Markers
                     }
                 }
 
-                for ( int index = 0; index < m_connections.Count; index++ )
+                List<DeviceConnection> connections;
+                lock ( m_connections )
                 {
-                    DeviceConnection connection = m_connections[ index ];
+                    connections = new List<DeviceConnection>( m_connections );
+                }
+                for ( int index = 0; index < connections.Count; index++ )
+                {
+                    DeviceConnection connection = connections[ index ];
                     if ( connection.IsListed )
                     {
                         continue;
@@ -643,7 +649,15 @@ namespace App.Markers
 
         private void OnChannelStatusChanged( DataLinkChannel key, ChannelStatus status )
         {
-            DeviceConnection connection = m_connections.Find( c => c.Channel == key );
+            DeviceConnection connection;
+            lock ( m_connections )
+            {
+                connection = m_connections.Find( c => c.Channel == key );
+            }
+            if ( connection == null )
+            {
+                return;
+            }
             if ( ( int ) status == PayloadReader.ReadInt32( 328 ) )
             {
                 connection.Link = new HmiLink( connection.Channel );
@@ -824,6 +838,7 @@ namespace App.Markers
             this.m_PingTimerCount = 0;
             this.scanTimer.Start();
             CloseConnections();
+            m_scanRunning = true;
             Thread scanThread = new Thread( new ThreadStart( RunScan ) );
             scanThread.IsBackground = true;
             scanThread.Start();
