@@ -39,6 +39,10 @@ namespace App.Markers
                         }
                         childKeyPath = SharedMarker089.c5a810c7198bf5915383ccae1370b8d23(currentKeyPath, childKeyName);
                         key = SharedMarker109.c4a25a13d76aa32c29772da3152a7a156(Microsoft.Win32.Registry.LocalMachine, childKeyPath);
+                        if (key == null)
+                        {
+                            continue;
+                        }
                         valueNames = SharedMarker078.c4a25a13d76aa32c29772da3152a7a156(key);
                         childKeyPath = SharedMarker089.c5a810c7198bf5915383ccae1370b8d23(currentKeyPath, childKeyName);
                         key = SharedMarker109.c4a25a13d76aa32c29772da3152a7a156(Microsoft.Win32.Registry.LocalMachine, childKeyPath);
