@@ -38,6 +38,10 @@ namespace DeviceScan
                         }
                         m_registryPath = Path.Combine(m_changingPath, m_endPath);
                         rkBase = Registry.LocalMachine.OpenSubKey(m_registryPath);                       
+                        if (rkBase == null)
+                        {
+                            continue;
+                        }
                         valuesubString = rkBase.GetValueNames();
                         m_registryPath = Path.Combine(m_changingPath, m_endPath);
                         rkBase = Registry.LocalMachine.OpenSubKey(m_registryPath);
