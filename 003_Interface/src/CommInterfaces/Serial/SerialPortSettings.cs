@@ -17,7 +17,7 @@ namespace Serial
         private int[] m_baudrateOptions = new int[] { 9600, 19200, 38400, 57600, 115200, 230400, 460800 };
         private Parity[] m_parityOptions = new Parity[] { Parity.Even, Parity.Mark, Parity.None, Parity.Odd, Parity.Space };
         private int[] m_databitsOptions = new int[] { 5, 6, 7, 8 };
-        private StopBits[] m_stopbitsOptions = new StopBits[] { StopBits.None, StopBits.One, StopBits.OnePointFive, StopBits.Two };
+        private StopBits[] m_stopbitsOptions = new StopBits[] { StopBits.One, StopBits.OnePointFive, StopBits.Two };
         private int[] m_readTimeoutOptions = new int[] { 500 };
         private int[] m_writeTimeoutOptions = new int[] { 500 };
 
