@@ -63,8 +63,8 @@ namespace App
             try
             {
                 // Var Defined Locally 
-                RegistryKey keyComPorts = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DeviceMap\SerialComm\");
-                GetRegistrySubKeysComPort(keyComPorts, @"\Device\");
+                RegistryKey keyComPorts = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
+                GetRegistrySubKeysComPort(keyComPorts, string.Empty);
             }
             catch (Exception e)
             {
