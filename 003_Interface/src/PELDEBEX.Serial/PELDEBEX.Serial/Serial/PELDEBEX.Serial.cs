@@ -12,6 +12,7 @@ namespace Serial
         SerialPortHandle m_sp;          // Associated communication port
         SerialPortSettings m_spSettings;      // Saved settings for the Port
         byte[] m_iReceivedMessage;
+        readonly object m_rxLock = new object();   // Serializes data-received callbacks
         #endregion
 
         //-----------------------------------------------------------------
@@ -243,12 +244,15 @@ namespace Serial
 
             try
             {
+              lock (m_rxLock)
+              {
                 int iReceivedBytes = m_sp.BytesToRead;
                 if (iReceivedBytes != 0)
                 {
-                    m_iReceivedMessage = new byte[iReceivedBytes];
+                    byte[] received = new byte[iReceivedBytes];
 
-                    int iReadSize = m_sp.Read(m_iReceivedMessage, 0, iReceivedBytes);
+                    int iReadSize = m_sp.Read(received, 0, iReceivedBytes);
+                    m_iReceivedMessage = received;
 
                     SerialData serialDataType = e.EventType;
                     switch (serialDataType)
@@ -265,6 +269,7 @@ namespace Serial
                         DataReceivedEvent(this, e);
                     }
                 }
+              }
 
             }
             catch (Exception ex)
