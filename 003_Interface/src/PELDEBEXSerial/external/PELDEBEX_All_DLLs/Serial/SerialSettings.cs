@@ -39,7 +39,7 @@ namespace App
         private int[] m_portBaudRates = new int[18] { 110, 150, 300, 600, 1200, 2400, 4800, 9600, 14400, 19200, 38400, 56000, 57600, 115200, 128000, 256000, 921600, 1000000 };
         private Parity[] m_portParity = new Parity[] { Parity.None, Parity.Even, Parity.Mark, Parity.Odd, Parity.Space };
         private int[] m_portDataBits = new int[] { 7, 8 };
-        private StopBits[] m_portStopBits = new StopBits[] { StopBits.None, StopBits.One, StopBits.OnePointFive, StopBits.Two };
+        private StopBits[] m_portStopBits = new StopBits[] { StopBits.One, StopBits.OnePointFive, StopBits.Two };
         private int[] m_bufferSizes = new int[] { 2048, 4096, 8192 };
         private int[] m_timeouts = new int[] { 200, 500, 1000, 2000 };
 
