@@ -303,10 +303,10 @@ namespace HMI
                 return (int)HMIFrameParserCodes.FrameComplete;
             }
                  
-            // Messages have at least 8 chars. If less than this, then packet
+            // Messages have at least 7 chars. If less than this, then packet
             // is not yet complete
             //
-            if (messageBuffer.Count < 8)
+            if (messageBuffer.Count < 7)
             {
                 return (int)HMIFrameParserCodes.FrameNotComplete;
             }

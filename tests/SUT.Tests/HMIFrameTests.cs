@@ -49,6 +49,16 @@ namespace SUT.Tests
             Assert.Equal(data, back.DataField);
         }
 
+        [Fact]
+        public void NullNxFrameAloneIsComplete()
+        {
+            HMIMessageService service = new HMIMessageService(512);
+            List<byte> line = new List<byte>(service.GenerateNullNXMessage());
+            byte[] frame = null;
+            Assert.Equal((int)HMIFrameParserCodes.FrameComplete, service.GetNextFrame(line, ref frame));
+            Assert.Equal((int)HMIFrameTypes.NULL_NX, service.GetHMIFrameType(frame));
+        }
+
         private class RecordingLink : IDataLinkLayer
         {
             public readonly List<byte[]> Sent = new List<byte[]>();
