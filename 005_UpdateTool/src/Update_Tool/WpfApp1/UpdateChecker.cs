@@ -36,7 +36,7 @@ namespace App.Setup
                 for (int i = 0; i < Files.Length; i = i + 1)
                 {
                     string fileInfo = Files[i].Name;
-                    string fileName = fileInfo.Substring(0, fileInfo.IndexOf("."));
+                    string fileName = fileInfo.IndexOf(".") < 0 ? fileInfo : fileInfo.Substring(0, fileInfo.IndexOf("."));
                     string path = scanPath + fileInfo;
 
                     string checkSum = makeFileCheckSum(path);
@@ -191,7 +191,7 @@ namespace App.Setup
         }
         public string GetSettingValue(string fileExtension)
         {
-            string path = $"*." + fileExtension;
+            string path = $"/*/{fileExtension}/text()";
             return GetXmlValue(path);
         }
         public string GetXmlValue(string fileExtensionPath)
