@@ -26,7 +26,7 @@ namespace SUT.Tests
             "\\$TABLE\tFILES\t0\nFILENAME\tPATH\tATTRIB\tKEY\tPREHOOK\tACTION\tPOSTHOOK\napp.bin\t/flash\tR\t1\t\t2\t\n"
             + "\\$TABLE\tCOMPONENTS\t0\nPATH\tOR\tSELECTION\nMOD2\t1\tA\n"
             + "\\$TABLE\tRULES\t0\nNR\tSYMBOL\tVALUE\tMIN\tMAX\tMSG\tNOT\tOR\tACTION\n"
-            + "M1\tMCODE\tABC\t\t\tWrong drive\t0\t0\t1\nF-1\tSWVER\t\t5\t9\tToo old\t1\t0\t0\n"
+            + "M2\tDTYPE\t5\t\t\tWrong type\t0\t0\t1\nM1\tMCODE\tABC\t\t\tWrong drive\t0\t0\t1\nF-1\tSWVER\t\t5\t9\tToo old\t1\t0\t0\n"
             + "\\$TABLE\tDEFS\t0\nSYMBOL\tVALUE\nPKGNAME\tPaquet café\nPROTOCOL\tMBOOT,HMI\nDESCFILE\tnotes.txt";
 
         private static string MakeVcx()
@@ -63,6 +63,7 @@ namespace SUT.Tests
             FileHandler.Rule packageRule = content.GetRules(1, false).Single();
             Assert.Equal("MCODE", packageRule.Symbol);
             Assert.Equal(1, packageRule.Action);
+            Assert.Equal("DTYPE", content.GetRulesAfter(1, false).Single().Symbol);   // listed before rule 1
             FileHandler.Rule preLoaderRule = content.GetPreLoaderFileRules().Single();
             Assert.Equal("SWVER", preLoaderRule.Symbol);
             Assert.Equal("5", preLoaderRule.Min);

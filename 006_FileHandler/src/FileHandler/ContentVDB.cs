@@ -161,9 +161,9 @@ namespace FileHandler {
             else {
                 bool foundLast = false;
                 foreach (Rule loopedRule in currentRules) {
-                    if (loopedRule.Number >= lastRule.Number)
-                        if (foundLast)
-                            return loopedRule;
+                    if (loopedRule.Number > lastRule.Number || (foundLast && loopedRule.Number == lastRule.Number))
+                        if (rule == null || loopedRule.Number < rule.Number)
+                            rule = loopedRule;
 
                     if (loopedRule == lastRule)
                         foundLast = true;
