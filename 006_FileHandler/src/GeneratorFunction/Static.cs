@@ -14,7 +14,7 @@ namespace App
 		/// <param name="content">檔案內容</param>
 		public static void WriteBytes(string filePath, byte[] content)
 		{
-			var stream = new System.IO.FileStream(filePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
+			var stream = new System.IO.FileStream(filePath, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
 			var writer = new BinaryWriter(stream);
 
 			try
