@@ -225,6 +225,8 @@ namespace App.Bootloader
             address += rData[offset++];
             ushort lenght = (ushort)(rData[offset++] << ConstantSource.GetInt32(1372));
             lenght += rData[offset++];
+            if (offset + lenght + 2 > rData.Length)
+                return ConstantSource.GetInt32(1324);
 
             byte[] payload = new byte[lenght];
             for (int i = ConstantSource.GetInt32(1380); i < lenght; i += ConstantSource.GetInt32(1388))
