@@ -24,7 +24,12 @@ namespace App
             // Load the embedded assembly.
             var curAssembly = Assembly.GetExecutingAssembly();
             var dllName = GetAssemblyName(curAssembly);
-            _embeddedAssembly = Assembly.Load(dllName);
+            using (Stream ms = curAssembly.GetManifestResourceStream(dllName))
+            {
+                byte[] embeddedAssembly = new byte[ms.Length];
+                ms.Read(embeddedAssembly, 0, embeddedAssembly.Length);
+                _embeddedAssembly = Assembly.Load(embeddedAssembly);
+            }
         }
 
         private static Assembly OnReflectionOnlyResolve(object sender, ResolveEventArgs args)
