@@ -234,6 +234,15 @@ namespace App
       catch (ThreadInterruptedException)
       {
       }
+      catch (Exception ex)
+      {
+        Logger.Record(new LogEntry(ex.ToString(), LogEntry.EventType.Error));
+        if (currentStep != null)
+        {
+          UpdateValues(currentStep, Priority.Failed);
+        }
+        this.FilesExported = false;
+      }
     }
     private void AutoSizeColumns(GridView gridView)
     {
