@@ -49,6 +49,8 @@ namespace SUT.Tests
             Assert.Equal("Decimals are not allowed.", message);
             Assert.True(converter.TryReadObject((int)IECDataTypes.UInt16, "65535", ref result, out message));
             Assert.Equal((ushort)65535, result);
+            Assert.True(converter.TryReadObject((int)IECDataTypes.DWord32, "4294967295", ref result, out message));
+            Assert.Equal(4294967295u, result);
         }
 
         [Fact]

@@ -1097,8 +1097,8 @@ namespace CommUtils
                         message = EncodedStrings.ReadString(1982);
                         return EmbeddedReader.ReadInt(2840) != 0;
                     }
-                    int number;
-                    if (int.TryParse(value, out number))
+                    uint number;
+                    if (uint.TryParse(value, out number))
                     {
                         result = number;
                         return EmbeddedReader.ReadInt(2844) != 0;
