@@ -78,6 +78,8 @@ namespace SUT.Tests
 
             Assert.Equal(3, info.Size);
             Assert.Equal("Drive: Run / 012C", info.GetFormattedValue(new byte[] { 2, 0x01, 0x2C }, ""));
+            SpecialDataTypeFormatInfo padFirst = new SpecialDataTypeFormatInfo(1001, members, "%[M:2][B:16][P:0][L:2,6]", manager);
+            Assert.Equal("12C", padFirst.GetFormattedValue(new byte[] { 2, 0x01, 0x2C }, ""));
         }
 
         private class FakeLink : IDataLinkLayer

@@ -560,7 +560,8 @@ namespace CommUtils
                     }
                     else if (formatter is PFormatter)
                     {
-                        PadToMinLength(ref value);
+                        if (value.Length < GetMinLength())
+                            PadToMinLength(ref value);
                     }
                 }
             }
