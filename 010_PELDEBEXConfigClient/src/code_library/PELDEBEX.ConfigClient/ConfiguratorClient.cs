@@ -186,6 +186,7 @@ namespace ConfigClient
                         }
 
                         Console.WriteLine("Waited " + ((i) * ConfiguratorClientWrapp64.CALLBACK_START) + "ms for multicast.");
+                        m_ScanLock = false;
                     }
                 }
             }

@@ -145,6 +145,7 @@ namespace ConfigClient
             {
                 System.Threading.Thread.Sleep(ConfiguratorClientWrapp64.CALLBACK_START);
             }
+            m_ScanLock = false;
         }
 
         public int Close()
