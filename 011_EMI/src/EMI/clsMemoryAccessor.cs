@@ -319,16 +319,18 @@ namespace EMI
             value = "";
             if (maxByteSize > src.Count - offset) { maxByteSize = src.Count - offset; }
             readBytes = 0;
+            List<byte> bytes = new List<byte>();
             while (readBytes < maxByteSize)
             {
                 try
                 {
-                    if (src[offset + readBytes] == 0) { readBytes++; return true; }
-                    value += (char)src[offset + readBytes];
+                    if (src[offset + readBytes] == 0) { readBytes++; value = System.Text.Encoding.UTF8.GetString(bytes.ToArray()); return true; }
+                    bytes.Add(src[offset + readBytes]);
                 }
                 catch (Exception) { return false; }
                 ++readBytes;
             }
+            value = System.Text.Encoding.UTF8.GetString(bytes.ToArray());
             return true;
         }
 
