@@ -440,10 +440,12 @@ namespace DriveStandIn
                 m_settings.Variables[keys[index]] = value;
         }
 
-        // Values as strings (command 10): module, table, row (u16 each) and a NUL-ended value per variable; status
+        // Values as strings (command 10): the number of entries (u32), then per entry module, table, row (u16 each) and a
+        // NUL-ended value; status
         private byte[] SetVariables(byte[] request)
         {
-            for (int i = 7; i + 6 < request.Length; )
+            int entries = (request[3] << 24) + (request[4] << 16) + (request[5] << 8) + request[6];
+            for (int i = 7; entries-- > 0 && i + 6 < request.Length; )
             {
                 string key = VariableKey(request, i);
                 int end = Array.IndexOf(request, (byte)0, i + 6);

@@ -271,11 +271,11 @@ namespace EMI
 			// %% reserved table
 			data.Add(0x00);
 			// %% number of entries MSB
-			data.Add(0x00);
-			data.Add(0x00);
+			data.Add((byte)((numEntries >> 24) & 0xFF));
+			data.Add((byte)((numEntries >> 16) & 0xFF));
 			// %% number of entries LSB
-			data.Add(0x00);
-			data.Add(0x00);
+			data.Add((byte)((numEntries >> 8) & 0xFF));
+			data.Add((byte)(numEntries & 0xFF));
 			
 			for (int i = 0; i < numEntries; ++i)
 			{
@@ -553,6 +553,7 @@ namespace EMI
 			}
 			value = src[offset + 1];
 			value += src[offset] << 8;
+			value = (Int16)value;
 			return true;
 		}
 
@@ -717,18 +718,20 @@ namespace EMI
 				maxByteSize = src.Count - offset;
 			}
 			readBytes = 0;
+			List<byte> bytes = new List<byte>();
 			while (readBytes < maxByteSize)
 			{
 				try
 				{
 					if (src[offset + readBytes] != 0)
 					{
-						value += (char) src[offset + readBytes];
+						bytes.Add(src[offset + readBytes]);
 					}
 					else
 					{
 						// skip behind stop: next time readBytes += 1
 						readBytes += 1;
+						value = System.Text.Encoding.UTF8.GetString(bytes.ToArray());
 						return true;
 					}
 				}
@@ -738,6 +741,7 @@ namespace EMI
 				}
 				readBytes += 1;
 			}
+			value = System.Text.Encoding.UTF8.GetString(bytes.ToArray());
 			return true;
 		}
         
