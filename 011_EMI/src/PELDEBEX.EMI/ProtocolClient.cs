@@ -136,8 +136,8 @@ namespace Protocol
             ByteBlock request = new ByteBlock();
             ByteBlock response = new ByteBlock();
             List<byte> buffer = new List<byte>();
-            int command = 0x7D;
-            buffer.Add(0x7D);
+            int command = 0x78;
+            buffer.Add(0x78);
             buffer.Add(((byte)(number >> 8)));
             buffer.Add(((byte)(number)));
 
