@@ -363,6 +363,7 @@ public class EndianCodec
                 (ByteReader.Read(buffer,
                                  offset) <<
                  NumericReader.ReadInt32(120));
+        value = (short)value;
         return NumericReader.ReadInt32(124) != 0;
     }
 
@@ -602,11 +603,11 @@ public class EndianCodec
             }
         }
 
-        signBit = value & (NumericReader.ReadInt32(452) <<
+        signBit = (long)result & (NumericReader.ReadInt32(452) <<
                            (NumericReader.ReadInt32(456) * size -
                             NumericReader.ReadInt32(460) &
                             NumericReader.ReadInt32(464)));
-        if (signBit != NumericReader.ReadInt32(468)) {
+        if (signed && signBit != NumericReader.ReadInt32(468)) {
             for (int bit = size;
                  bit < NumericReader.ReadInt32(484);
                  bit += NumericReader.ReadInt32(480)) {
