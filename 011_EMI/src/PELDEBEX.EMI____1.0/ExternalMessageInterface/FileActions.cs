@@ -92,6 +92,7 @@ namespace EMI
                         }
                         else
                         {
+                            m_EMI.CloseFile(handle);
                             return false;
                         }
                     }
@@ -116,7 +117,7 @@ namespace EMI
             bool open = m_EMI.OpenFile(1, path, ref handle, ref errorCode);
             if (!open)
             {
-                return m_EMI.CloseFile(handle);
+                return false;
             }
             do
             {                
@@ -134,7 +135,10 @@ namespace EMI
                     if (errorCode == 5)//eof
                         break;
                     else
+                    {
+                        m_EMI.CloseFile(handle);
                         return false;
+                    }
                 }
 
             } while (readBuffer.Length == m_maxMessageSize);//if file_operation.length == maxmessagesize then read readPosition += MaxMessageSize and try again. Else loop has reached the end of the file.
