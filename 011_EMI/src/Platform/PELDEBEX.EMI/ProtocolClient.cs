@@ -123,7 +123,7 @@ namespace Protocol
 					return false;
 				}
 
-				if (!ValidateStatus(inBufferClass.Buffer[4]))
+				if (inBufferClass.Buffer.Length < 5 || !ValidateStatus(inBufferClass.Buffer[4]))
 				{
 					//comm error
 					return false;
@@ -201,7 +201,7 @@ namespace Protocol
 					return false;
 				}
 
-				if (!ValidateStatus(inBufferClass.Buffer[4]))
+				if (inBufferClass.Buffer.Length < 5 || !ValidateStatus(inBufferClass.Buffer[4]))
 				{
 					//comm error
 					return false;
@@ -289,7 +289,7 @@ namespace Protocol
 					return false;
 				}
 
-				if (!ValidateStatus(inBufferClass.Buffer[4]))
+				if (inBufferClass.Buffer.Length < 5 || !ValidateStatus(inBufferClass.Buffer[4]))
 				{
 					//comm error
 					return false;
