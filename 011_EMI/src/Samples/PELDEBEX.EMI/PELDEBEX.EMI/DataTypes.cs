@@ -268,8 +268,8 @@ namespace Protocol
                     result |= (ulong)buffer[offset + size - index - NumericReader.ReadInt32(4408)] << (index * NumericReader.ReadInt32(4412) & NumericReader.ReadInt32(4416));
                 }
             }
-            long signBit = value & NumericReader.ReadInt32(4424) << (NumericReader.ReadInt32(4428) * size - NumericReader.ReadInt32(4432) & NumericReader.ReadInt32(4436));
-            if (signBit != NumericReader.ReadInt32(4440))
+            long signBit = (long)result & NumericReader.ReadInt32(4424) << (NumericReader.ReadInt32(4428) * size - NumericReader.ReadInt32(4432) & NumericReader.ReadInt32(4436));
+            if (signedValue && signBit != NumericReader.ReadInt32(4440))
             {
                 for (int bit = size; bit < NumericReader.ReadInt32(4456); bit += NumericReader.ReadInt32(4452))
                 {
@@ -896,7 +896,9 @@ namespace Protocol
             {
                 return TryReadInt16LittleEndian(buffer, offset, out value);
             }
-            return TryReadInt16(buffer, offset, out value);
+            bool ok = TryReadInt16(buffer, offset, out value);
+            value = (short)value;
+            return ok;
         }
 
         public bool TryReadInt32Auto(IList<byte> buffer, int offset, out int value)
