@@ -106,6 +106,12 @@ namespace SUT.Tests
                 Assert.False(Directory.Exists(old));
                 Assert.True(Directory.Exists(recent));
                 Assert.Empty(Directory.GetFiles(sessions, "*.zip"));
+
+                // more corrupt zips than sessions kept: none of them names an oldest session to delete
+                for (int i = 0; i < 3; i++)
+                    File.WriteAllText(Path.Combine(sessions, "Session broken " + i + ".zip"), "not a zip");
+                SessionLogger.StartNewSession(appData);
+                Assert.Empty(Directory.GetFiles(sessions, "*.zip"));
             }
             finally
             {

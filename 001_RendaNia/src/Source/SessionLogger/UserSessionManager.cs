@@ -229,7 +229,7 @@ namespace RendaNia.SessionLogger
         private void DeleteRedundantUserSessions()
         {
             // Go through while loop until all redundant sessions are deleted.
-            while (m_currentUserSessionAmount > m_maxUserSessionAmount)
+            while (m_currentUserSessionAmount > m_maxUserSessionAmount && m_USIM.Infos.Count > 0)
             {
                 DeleteOldestUserSession();
             }
