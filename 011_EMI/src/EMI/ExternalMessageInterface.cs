@@ -1885,7 +1885,7 @@ namespace EMI
             {
 
                 // check if error (2 = communication ok)
-                if (errorcode != 2)
+                if (errorcode != (int)SendReceiveResults.Success)
                 {
                     // send event
                     if (m_ErrorReceived != null)

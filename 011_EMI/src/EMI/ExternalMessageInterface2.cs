@@ -103,7 +103,7 @@ namespace EMI
 			// call protocol
 			result = m_Comm.SendReceive((byte)EMI.ExtMsgInfDefines.Object.PARAMETER_ACCESS_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 
-			if (result != 2)
+			if (result != (int)SendReceiveResults.Success)
 			{
 				return false;
 			}
@@ -186,7 +186,7 @@ namespace EMI
 				// call protocol
 				int result = m_Comm.SendReceive((byte)EMI.ExtMsgInfDefines.Object.PARAMETER_ACCESS_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 	
-				if (result != 2)
+				if (result != (int)SendReceiveResults.Success)
 				{
 					return false;
 				}
@@ -294,7 +294,7 @@ namespace EMI
 			// call protocol
 			int result = m_Comm.SendWriteWithResponse((byte)EMI.ExtMsgInfDefines.Object.PARAMETER_ACCESS_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 
-			if (result != 2)
+			if (result != (int)SendReceiveResults.Success)
 			{
 				return false;
 			}
@@ -455,7 +455,7 @@ namespace EMI
             // call protocol, send the Stop command
             int result = m_Comm.SendWriteWithResponse((byte)EMI.ExtMsgInfDefines.Object.INIT_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 
-            if (result != 2)
+            if (result != (int)SendReceiveResults.Success)
             {
                 return false;
             }
@@ -486,7 +486,7 @@ namespace EMI
 
                 int result = m_Comm.SendReceive((byte)EMI.ExtMsgInfDefines.Object.INIT_OBJECT, inputMsg, outputMsg, TimeoutInMs);
 
-                if (result != 2)
+                if (result != (int)SendReceiveResults.Success)
                 {
                     return false;
                 }
@@ -1084,7 +1084,7 @@ namespace EMI
 
             int result = m_Comm.SendReceive(33, inputMsg, outputMsg, TimeoutInMs);
 
-            if (result != 2)
+            if (result != (int)SendReceiveResults.Success)
             {
                 return false;
             }
@@ -1132,7 +1132,7 @@ namespace EMI
 
             int result = m_Comm.SendWriteWithResponse(33, inputMsg, outputMsg, TimeoutInMs);
 
-            if (result != 2)
+            if (result != (int)SendReceiveResults.Success)
             {
                 return false;
             }
