@@ -7,8 +7,8 @@ using System.Xml.XPath;
 
 namespace App {
 	public static class Logger {
-        private static List<LogEntry> sessionEntries = AudioQueue.Call();
-        private static List<LogEntry> entries = AudioQueue.Call();
+        private static List<LogEntry> sessionEntries = new List<LogEntry>();
+        private static List<LogEntry> entries = new List<LogEntry>();
 
         private static int errorCount = ConfigReader.Read(1832);
         private static int warningCount = ConfigReader.Read(1836);
@@ -24,29 +24,29 @@ namespace App {
 
 		public static event ProgressReportHandler EntryAdded {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { entryAddedHandlers = (ProgressReportHandler) SingletonHolder129.Call(entryAddedHandlers, value); }
+			add { entryAddedHandlers = (ProgressReportHandler) Delegate.Combine(entryAddedHandlers, value); }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { entryAddedHandlers = (ProgressReportHandler) SingletonHolder52.Call(entryAddedHandlers, value); }
+			remove { entryAddedHandlers = (ProgressReportHandler) Delegate.Remove(entryAddedHandlers, value); }
 		}
 		private static ProgressReportHandler entryAddedHandlers;
 		public static event StatusReportHandler AuditRecorded {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { auditRecordedHandlers = (StatusReportHandler) SingletonHolder129.Call(auditRecordedHandlers, value); }
+			add { auditRecordedHandlers = (StatusReportHandler) Delegate.Combine(auditRecordedHandlers, value); }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { auditRecordedHandlers = (StatusReportHandler) SingletonHolder52.Call(auditRecordedHandlers, value); }
+			remove { auditRecordedHandlers = (StatusReportHandler) Delegate.Remove(auditRecordedHandlers, value); }
 		}
 		private static StatusReportHandler auditRecordedHandlers;
 
 		public static void Dispatch(LogEntry entry) {
 			if (entry != null) {
 				if (isEnabled) {
-					if (Sentinel4.Invoke(ValueHolder054.Invoke(entry), ResourceLookup.GetString(33118))) {
-						entry = new LogEntry(ValueHolder054.Invoke(entry), ValueHolder049.Invoke(entry), (LogEntry.EventType) ConfigReader.Read(1784));
+					if (entry.Message.Contains(ResourceLookup.GetString(33118))) {
+						entry = new LogEntry(entry.Message, entry.DriveName, (LogEntry.EventType) ConfigReader.Read(1784));
 					}
 				}
 
 				// maintain a count of the different message types that we receive
-				switch (SingletonHolder83.Invoke(entry)) {
+				switch (entry.Type) {
 					case LogEntry.EventType.Error:
 						errorCount += ConfigReader.Read(1788);
 						AddEntry(entry);
@@ -87,29 +87,29 @@ namespace App {
 				}
 
 				if (auditRecordedHandlers != null) {
-					ValueHolder027.Invoke(auditRecordedHandlers, entry);
+					auditRecordedHandlers(entry);
 				}
 			}
 		}
 
 		private static void AddEntry(LogEntry entry) {
 			lock (entries) {
-				SingletonHolder21.Invoke(entries, entry);
-				SingletonHolder44.Invoke(entry, entries);
+				entries.Add(entry);
+				entry.Parent = entries;
 			}
 		}
 
 		private static void AddSessionEntry(LogEntry entry) {
 			lock (sessionEntries) {
-				SingletonHolder21.Invoke(sessionEntries, entry);
-				SingletonHolder44.Invoke(entry, sessionEntries);
+				sessionEntries.Add(entry);
+				entry.Parent = sessionEntries;
 			}
 		}
 
 		public static void NotifyEntryHandlers(LogEntry entry) {
 			if (entry != null) {
 				if (entryAddedHandlers != null) {
-					SingletonHolder23.Invoke(entryAddedHandlers, entry);
+					entryAddedHandlers(entry);
 				}
 			}
 		}
@@ -126,7 +126,7 @@ namespace App {
 			warningCount = ConfigReader.Read(1820);
 			messageCount = ConfigReader.Read(1824);
 
-			SessionOfEntries.Clear(entries);
+			entries.Clear();
 		}
 
 		/// <summary>Writes an event message to the applications log file, if the log file has been defined.</summary>
@@ -167,21 +167,21 @@ namespace App {
 		public static List<LogEntry> AllEntries {
 			get {
 
-				var allEntries = AudioQueue.Call();
+				var allEntries = new List<LogEntry>();
 
 				lock (entries) {
 					foreach (var entry in entries) {
-						SingletonHolder21.Invoke(allEntries, entry);
+						allEntries.Add(entry);
 					}
 				}
 
 				lock (sessionEntries) {
 					foreach (var sessionEntry in sessionEntries) {
-						SingletonHolder21.Invoke(allEntries, sessionEntry);
+						allEntries.Add(sessionEntry);
 					}
 				}
 
-				allEntries.Sort((left, right) => SingletonHolder1032.Call(SingletonHolder40.Invoke(left), SingletonHolder40.Invoke(right)));
+				allEntries.Sort((left, right) => DateTime.Compare(left.Time, right.Time));
 				return allEntries;
 			}
 		}
