@@ -144,17 +144,17 @@ namespace App
             {
                 case EventType.Error:
                     {
-                        return ImageLoader.LoadFrame(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6256));
+                        return BitmapFrame.Create(new Uri(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6256)));
                     }
 
                 case EventType.Warning:
                     {
-                        return ImageLoader.LoadFrame(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6322));
+                        return BitmapFrame.Create(new Uri(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6322)));
                     }
 
                 case EventType.Message:
                     {
-                        return ImageLoader.LoadFrame(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6392));
+                        return BitmapFrame.Create(new Uri(AppDomain.CurrentDomain.BaseDirectory + ResourceLookup.ReadErrorMessage(6392)));
                     }
 
                 default:
