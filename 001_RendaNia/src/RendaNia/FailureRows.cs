@@ -10,12 +10,12 @@ namespace RendaNia.UIComponents {
 	public class FailureRow {
 		public FailureRow(string id, string name, string result, bool failed) {
 			int idValue = App.ConfigReader.GetValue(2068);
-			bool parsed = App.ValueHolder083.Invoke(
-				id, ref idValue);
-			App.OutputLogger.Invoke(this, idValue);
-			App.VideoLogger.Invoke(this, name);
-			App.SingletonHolder048.Invoke(this, result);
-			App.VideoRouter.Invoke(this, failed);
+			bool parsed = int.TryParse(
+				id, out idValue);
+			this.ID = idValue;
+			this.Name = name;
+			this.Description = result;
+			this.Failed = failed;
 		}
 
 		public int ID { get; private set; }
