@@ -7,7 +7,7 @@ public static class TraceBuffer
 {
     static TraceBuffer()
     {
-        entries = StorageQueue.Execute();
+        entries = new List<LocalizedString>();
         VerboseEnabled = ConfigReader.GetInt(1460) != 0;
         DetailedFormat = ConfigReader.GetInt(1464) != 0;
     }
@@ -216,16 +216,16 @@ public static class TraceBuffer
         {
             LocalizedString entry = new LocalizedString(key, value);
             var index = ConfigReader.GetInt(1440);
-            while (index < SingletonHolder104.Invoke(entries))
+            while (index < entries.Count)
             {
-                if (SingletonHolder010.Invoke(InputBuffer.Invoke(LayoutQueue.Invoke(entries, index)), key))
+                if (string.Equals(entries[index].ID, key))
                 {
-                    ValueHolder111.Invoke(entries, index, entry);
+                    entries[index] = entry;
                     return;
                 }
                 index = index + ConfigReader.GetInt(1444);
             }
-            SoundManager.Invoke(entries, entry);
+            entries.Add(entry);
         }
     }
 
@@ -235,16 +235,16 @@ public static class TraceBuffer
         {
             LocalizedString entry = new LocalizedString(key, newValue);
             var index = ConfigReader.GetInt(1448);
-            while (index < SingletonHolder104.Invoke(entries))
+            while (index < entries.Count)
             {
-                if (SingletonHolder010.Invoke(InputBuffer.Invoke(LayoutQueue.Invoke(entries, index)), key))
+                if (string.Equals(entries[index].ID, key))
                 {
-                    NetworkManager.Invoke(LayoutQueue.Invoke(entries, index), newValue);
+                    entries[index].Text = newValue;
                     return;
                 }
                 index = index + ConfigReader.GetInt(1452);
             }
-            SoundManager.Invoke(entries, entry);
+            entries.Add(entry);
         }
     }
 
@@ -252,10 +252,10 @@ public static class TraceBuffer
     {
         if (VerboseEnabled)
         {
-            return SingletonHolder045.Execute(ResourceLookup.GetString(30167), text);
+            return string.Format(ResourceLookup.GetString(30167), text);
         }
         Logger.Dispatch(new LogEntry(
-            SingletonHolder045.Execute(ResourceLookup.GetString(30167), text), (LogEntry.EventType)ConfigReader.GetInt(1456)));
+            string.Format(ResourceLookup.GetString(30167), text), (LogEntry.EventType)ConfigReader.GetInt(1456)));
         return "";
     }
 
@@ -266,27 +266,27 @@ public static class TraceBuffer
             LocalizedString entry;
             try
             {
-                var enumerator = SingletonHolder24.Invoke(entries);
+                var enumerator = entries.GetEnumerator();
                 try
                 {
-                    while (ValueHolder070.Execute(ref enumerator))
+                    while (enumerator.MoveNext())
                     {
-                        entry = PrintSession.Execute(ref enumerator);
-                        if (SingletonHolder010.Invoke(InputBuffer.Invoke(entry), key))
+                        entry = enumerator.Current;
+                        if (string.Equals(entry.ID, key))
                         {
                             if (DetailedFormat)
                             {
-                                return SingletonHolder076.Execute(InputBuffer.Invoke(entry),
+                                return string.Concat(entry.ID,
                                                                   ResourceLookup.GetString(3873),
-                                                                  SingletonHolder85.Invoke(entry));
+                                                                  entry.Text);
                             }
-                            if (SingletonHolder010.Invoke(SingletonHolder85.Invoke(entry), SingletonHolder1022.Invoke(entry)))
+                            if (string.Equals(entry.Text, entry.DefaultText))
                             {
-                                return SingletonHolder85.Invoke(entry);
+                                return entry.Text;
                             }
-                            return SingletonHolder076.Execute(SingletonHolder85.Invoke(entry),
-                                                              ValueHolder109.Execute(),
-                                                              SingletonHolder1022.Invoke(entry));
+                            return string.Concat(entry.Text,
+                                                              Environment.NewLine,
+                                                              entry.DefaultText);
                         }
                     }
                 }
@@ -294,15 +294,15 @@ public static class TraceBuffer
                 {
                     enumerator.Dispose();
                 }
-                return SingletonHolder045.Execute(ResourceLookup.GetString(30192), key);
+                return string.Format(ResourceLookup.GetString(30192), key);
             }
             catch (Exception exception)
             {
-                return StorageManager.Execute(
+                return string.Concat(
                     ResourceLookup.GetString(30249),
                     key,
                     ResourceLookup.GetString(30314),
-                    OutputBuffer.Invoke(exception));
+                    exception.Message);
             }
         }
     }
