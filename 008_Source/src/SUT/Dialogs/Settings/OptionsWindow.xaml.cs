@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using System.Windows.Media.Imaging;
 
 namespace App
 {
@@ -22,10 +25,10 @@ namespace App
             okClicked = ValueLookup.GetValue(1596) != 0;
             isInitializing = ValueLookup.GetValue(1600) != 0;
             this.InitializeComponent();
-            string ste = Holder113.Invoke(AnimationHolder.Call());
-            LinkChecker.Call(this, DelegateFactory.Format(NoticeBoard.Call(ste, StringLookup.GetString(4005))));
+            string ste = AppDomain.CurrentDomain.BaseDirectory;
+            this.Icon = BitmapFrame.Create(new Uri(Path.Combine(ste, StringLookup.GetString(4005))));
             this.LocalizeControls();
-            AppStartup settings = TaskRunner.Call() as AppStartup;
+            AppStartup settings = Application.Current as AppStartup;
             settings.SaveSettingsFile();
             this.BindOptions();
             isInitializing = ValueLookup.GetValue(1604) != 0;
@@ -35,18 +38,18 @@ namespace App
         {
             try
             {
-                WrapRouter.Call(this, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6944)));
-                RegistrySlot037.Invoke(this.checkBoxOption1, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6981)));
-                RegistrySlot037.Invoke(this.checkBoxOption2, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7018)));
-                RegistrySlot037.Invoke(this.checkBoxOption3, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7055)));
-                RegistrySlot037.Invoke(this.labelLanguage, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7092)));
-                RegistrySlot037.Invoke(this.buttonOK, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7129)));
-                RegistrySlot037.Invoke(this.buttonCancel, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7166)));
-                RegistrySlot037.Invoke(this.checkBoxPreloadComponents, AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7203)));
+                this.Title = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6944));
+                this.checkBoxOption1.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(6981));
+                this.checkBoxOption2.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7018));
+                this.checkBoxOption3.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7055));
+                this.labelLanguage.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7092));
+                this.buttonOK.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7129));
+                this.buttonCancel.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7166));
+                this.checkBoxPreloadComponents.Content = AppStartup.BootstrapperInstance.GetTextById(StringLookup.GetString(7203));
             }
             catch (Exception ex)
             {
-                throw Holder031.Call(Holder036.Call(StringLookup.GetString(7240), ExceptionFormatter.Invoke(ex)));
+                throw new Exception(string.Concat(StringLookup.GetString(7240), ex.Message));
             }
         }
 
@@ -54,26 +57,26 @@ namespace App
         {
             try
             {
-                Binding b = ScrollHolder.Call(StringLookup.GetString(7317));
-                AudioMixer.Invoke(b, AppStartup.CurrentOptions.GeneralOptions);
-                Holder104.Invoke(b, (BindingMode)ValueLookup.GetValue(1540));
-                BindingExpressionBase be = RegistrySlot061.Invoke(checkBoxOption1, ToggleButton.IsCheckedProperty, b);
-                b = ScrollHolder.Call(StringLookup.GetString(7334));
-                AudioMixer.Invoke(b, AppStartup.CurrentOptions.GeneralOptions);
-                Holder104.Invoke(b, (BindingMode)ValueLookup.GetValue(1544));
-                BindingExpressionBase be2 = RegistrySlot061.Invoke(checkBoxOption2, ToggleButton.IsCheckedProperty, b);
-                b = ScrollHolder.Call(StringLookup.GetString(7353));
-                AudioMixer.Invoke(b, AppStartup.CurrentOptions.GeneralOptions);
-                Holder104.Invoke(b, (BindingMode)ValueLookup.GetValue(1548));
-                BindingExpressionBase be3 = RegistrySlot061.Invoke(checkBoxOption3, ToggleButton.IsCheckedProperty, b);
-                LumaFilter.Invoke(checkBoxOption3, Holder032.Invoke(AppStartup.CurrentOptions.GeneralOptions));
-                Holder064.Invoke(checkBoxPreloadComponents,
-                    new bool?(RendaNia.StartupRegistryManager.IsRegistryChecked(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName()))));
+                Binding b = new Binding(StringLookup.GetString(7317));
+                b.Source = AppStartup.CurrentOptions.GeneralOptions;
+                b.Mode = (BindingMode)ValueLookup.GetValue(1540);
+                BindingExpressionBase be = BindingOperations.SetBinding(checkBoxOption1, ToggleButton.IsCheckedProperty, b);
+                b = new Binding(StringLookup.GetString(7334));
+                b.Source = AppStartup.CurrentOptions.GeneralOptions;
+                b.Mode = (BindingMode)ValueLookup.GetValue(1544);
+                BindingExpressionBase be2 = BindingOperations.SetBinding(checkBoxOption2, ToggleButton.IsCheckedProperty, b);
+                b = new Binding(StringLookup.GetString(7353));
+                b.Source = AppStartup.CurrentOptions.GeneralOptions;
+                b.Mode = (BindingMode)ValueLookup.GetValue(1548);
+                BindingExpressionBase be3 = BindingOperations.SetBinding(checkBoxOption3, ToggleButton.IsCheckedProperty, b);
+                checkBoxOption3.Visibility = AppStartup.CurrentOptions.GeneralOptions.CheckForUpdatesVisibility;
+                checkBoxPreloadComponents.IsChecked =
+                    new bool?(RendaNia.StartupRegistryManager.IsRegistryChecked(string.Concat(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())));
                 this.FillLanguages();
             }
             catch (Exception ex)
             {
-                throw Holder031.Call(Holder036.Call(StringLookup.GetString(7394), ExceptionFormatter.Invoke(ex)));
+                throw new Exception(string.Concat(StringLookup.GetString(7394), ex.Message));
             }
         }
 
@@ -81,24 +84,24 @@ namespace App
         {
             try
             {
-                Holder012.Invoke(JsonTokenizer.Invoke(this.comboBoxLanguage));
-                ObservableCollection<ComboBoxItem> items = RegistrySlot119.Call();
-                GlyphRun.Invoke(this.comboBoxLanguage, items);
+                this.comboBoxLanguage.Items.Clear();
+                ObservableCollection<ComboBoxItem> items = new ObservableCollection<ComboBoxItem>();
+                this.comboBoxLanguage.ItemsSource = items;
                 List<LanguageEntry> appCultures = AppStartup.BootstrapperInstance.GetEntries();
                 foreach (LanguageEntry app in appCultures)
                 {
-                    ComboBoxItem comboBoxItem = RegistrySlot011.Call();
-                    RegistrySlot037.Invoke(comboBoxItem, app.Language);
-                    ResultHolder.Invoke(items, comboBoxItem);
-                    if (RegistrySlot142.Call(Holder070.Invoke(AppStartup.CurrentOptions.GeneralOptions), app.FileName))
+                    ComboBoxItem comboBoxItem = new ComboBoxItem();
+                    comboBoxItem.Content = app.Language;
+                    items.Add(comboBoxItem);
+                    if (string.Equals(AppStartup.CurrentOptions.GeneralOptions.Language, app.FileName))
                     {
-                        Holder078.Invoke(comboBoxLanguage, comboBoxItem);
+                        comboBoxLanguage.SelectedItem = comboBoxItem;
                     }
                 }
             }
             catch (Exception ex)
             {
-                throw Holder031.Call(Holder036.Call(StringLookup.GetString(7465), ExceptionFormatter.Invoke(ex)));
+                throw new Exception(string.Concat(StringLookup.GetString(7465), ex.Message));
             }
         }
 
@@ -106,7 +109,7 @@ namespace App
         {
             if (this.okClicked)
             {
-                AppStartup settings = TaskRunner.Call() as AppStartup;
+                AppStartup settings = Application.Current as AppStartup;
                 settings.LoadSettingsFile();
             }
         }
@@ -114,14 +117,14 @@ namespace App
         private void buttonOK_Click(object sender, RoutedEventArgs e)
         {
             this.okClicked = ValueLookup.GetValue(1552) != 0;
-            AppStartup settings = TaskRunner.Call() as AppStartup;
+            AppStartup settings = Application.Current as AppStartup;
             settings.SaveSettingsFile();
             if (this.languageChanged)
             {
-                MainWindow2 mainView = RegistrySlot122.Invoke(TaskRunner.Call()) as MainWindow2;
+                MainWindow2 mainView = Application.Current.MainWindow as MainWindow2;
                 mainView.DisposePanels();
             }
-            RegistrySlot012.Call(this, new bool?(ValueLookup.GetValue(1556) != 0));
+            this.DialogResult = new bool?(ValueLookup.GetValue(1556) != 0);
         }
 
         private void buttonCancel_Click(object sender, RoutedEventArgs e)
@@ -134,9 +137,9 @@ namespace App
             {
                 foreach (LanguageEntry cultureInfo in AppStartup.BootstrapperInstance.GetEntries())
                 {
-                    if (RegistrySlot142.Call(cultureInfo.Language, DataMapper.Invoke(RegistrySlot035.Invoke((ComboBoxItem)LongHolder.Invoke(this.comboBoxLanguage)))))
+                    if (string.Equals(cultureInfo.Language, ((ComboBoxItem)this.comboBoxLanguage.SelectedItem).Content.ToString()))
                     {
-                        RegistrySlot124.Invoke(AppStartup.CurrentOptions.GeneralOptions, cultureInfo.FileName);
+                        AppStartup.CurrentOptions.GeneralOptions.Language = cultureInfo.FileName;
                     }
                 }
                 this.languageChanged = ValueLookup.GetValue(1560) != 0;
@@ -145,23 +148,23 @@ namespace App
 
         private void checkBoxPreloadComponents_Checked(object sender, RoutedEventArgs e)
         {
-            string keyName = Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName());
-            string valueName = GridSnapper.Call(Holder144.Call(Holder099.Invoke(RegistrySlot031.Invoke(Holder004.Call()))));
-            List<string> culturesToShowChange = RegistrySlot118.Call();
-            RegistrySlot103.Invoke(culturesToShowChange, StringLookup.GetString(7536));
+            string keyName = string.Concat(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName());
+            string valueName = new Uri(Process.GetCurrentProcess().MainModule.FileName).LocalPath;
+            List<string> culturesToShowChange = new List<string>();
+            culturesToShowChange.Add(StringLookup.GetString(7536));
             if (!RendaNia.StartupRegistryManager.SetStartupProjectRegistry(keyName, valueName, culturesToShowChange))
             {
                 Logger.Record(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1564)));
-                RegistrySlot041.Invoke(e, ValueLookup.GetValue(1568) != 0);
+                e.Handled = ValueLookup.GetValue(1568) != 0;
             }
         }
 
         private void checkBoxPreloadComponents_Unchecked(object sender, RoutedEventArgs e)
         {
-            if (!RendaNia.StartupRegistryManager.RemoveStartupProjectRegistry(Holder040.Call(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
+            if (!RendaNia.StartupRegistryManager.RemoveStartupProjectRegistry(string.Concat(AppStartup.GetCompanyName(), StringLookup.GetString(3626), AppStartup.GetProductName())))
             {
                 Logger.Record(new LogEntry(TraceBuffer.FindValue(StringLookup.GetString(7549)), (LogEntry.EventType)ValueLookup.GetValue(1572)));
-                RegistrySlot041.Invoke(e, ValueLookup.GetValue(1576) != 0);
+                e.Handled = ValueLookup.GetValue(1576) != 0;
             }
         }
     }
