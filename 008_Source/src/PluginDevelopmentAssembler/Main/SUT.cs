@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using DeviceScan;
 
@@ -217,7 +218,7 @@ namespace App
         /// <param name="e"></param>
         private void ContentsMenuExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            ProcessStarter.RunDocument(Environment.SystemDirectory, _help);
+            Process.Start(new ProcessStartInfo(_help) { WorkingDirectory = Environment.SystemDirectory, UseShellExecute = true });
         }
 
         /// <summary>
@@ -569,15 +570,15 @@ namespace App
         private void LoadImages()
         {
             string baseDir = AppDomain.CurrentDomain.BaseDirectory;
-            this.Icon = DelegateFactory.LoadIcon(System.IO.Path.Combine(baseDir, StringLookup.Get(149)));
+            this.Icon = BitmapFrame.Create(new Uri(System.IO.Path.Combine(baseDir, StringLookup.Get(149))));
             SetMenuIcon(this.recentFilesMenuItem, System.IO.Path.Combine(baseDir, StringLookup.Get(3935)));
             SetMenuIcon(this.optionsMenuItem, System.IO.Path.Combine(baseDir, StringLookup.Get(3970)));
             SetMenuIcon(this.contentsMenuItem, System.IO.Path.Combine(baseDir, StringLookup.Get(4005)));
             SetMenuIcon(this.helpMenuItem, System.IO.Path.Combine(baseDir, StringLookup.Get(4042)));
-            this.openFileIcon.Source = DelegateFactory.LoadImage(System.IO.Path.Combine(baseDir, StringLookup.Get(4073)));
-            this.reportIcon.Source = DelegateFactory.LoadImage(System.IO.Path.Combine(baseDir, StringLookup.Get(4114)));
-            this.warningIcon.Source = DelegateFactory.LoadImage(System.IO.Path.Combine(baseDir, StringLookup.Get(4155)));
-            this.errorIcon.Source = DelegateFactory.LoadImage(System.IO.Path.Combine(baseDir, StringLookup.Get(4200)));
+            this.openFileIcon.Source = new BitmapImage(new Uri(System.IO.Path.Combine(baseDir, StringLookup.Get(4073))));
+            this.reportIcon.Source = new BitmapImage(new Uri(System.IO.Path.Combine(baseDir, StringLookup.Get(4114))));
+            this.warningIcon.Source = new BitmapImage(new Uri(System.IO.Path.Combine(baseDir, StringLookup.Get(4155))));
+            this.errorIcon.Source = new BitmapImage(new Uri(System.IO.Path.Combine(baseDir, StringLookup.Get(4200))));
         }
 
         private void SetMenuIcon(MenuItem item, string imagePath)
@@ -585,7 +586,7 @@ namespace App
             try
             {
                 item.Icon = new Image();
-                ((Image)item.Icon).Source = DelegateFactory.LoadImage(imagePath);
+                ((Image)item.Icon).Source = new BitmapImage(new Uri(imagePath));
                 ((Image)item.Icon).Width = 16;
                 ((Image)item.Icon).Height = 16;
                 ((Image)item.Icon).Style = (Style)Application.Current.Resources[StringLookup.Get(4239)];
