@@ -143,7 +143,7 @@ namespace App
                     new LogEntry(
                         string.Concat(
                             TraceBuffer.FindValue("Failed to save configuration file to: \"CommonApplicationData\\DRAVEVIO\"").Replace("Message", fullPath),
-                            TraceBuffer.Localize(ExceptionFormatter.Format(ex))),
+                            TraceBuffer.Localize(ex.Message)),
                         LogEntry.EventType.Warning));
 
                 return false;
