@@ -127,7 +127,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to process hardware.xml."), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Error));
+				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to process hardware.xml."), TraceBuffer.Localize(ex.Message)), LogEntry.EventType.Error));
 			}
 			
 			try
@@ -137,7 +137,7 @@ namespace App
 			}
 			catch(System.Exception ex)
 			{
-				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to assign Title or WindowHeight."), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+				Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to assign Title or WindowHeight."), TraceBuffer.Localize(ex.Message)), LogEntry.EventType.Warning));
 			}
         }
         
@@ -283,7 +283,7 @@ namespace App
             }
             catch(System.Exception ex)
             {
-                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to load the configuration file.").Replace("Message", this.configurationFileName), TraceBuffer.Localize(ExceptionFormatter.Format(ex))), LogEntry.EventType.Warning));
+                Logger.Dispatch(new LogEntry(string.Concat(TraceBuffer.FindValue("Failed to load the configuration file.").Replace("Message", this.configurationFileName), TraceBuffer.Localize(ex.Message)), LogEntry.EventType.Warning));
             }
         }
 
