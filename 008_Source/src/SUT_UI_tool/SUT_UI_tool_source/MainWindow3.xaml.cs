@@ -102,7 +102,7 @@ namespace App
     {
       get
       {
-        return DelegateFactory.ImageFromString(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Production.ico"));
+        return BitmapFrame.Create(new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Production.ico")));
       }
 
     }
@@ -110,7 +110,7 @@ namespace App
     {
       get
       {
-        return DelegateFactory.ImageFromString(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Production.ico"));
+        return BitmapFrame.Create(new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Production.ico")));
       }
 
     }
