@@ -61,7 +61,7 @@ namespace App
                 case Choice.Fifth:
                     return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(9028));
                 default:
-                    throw Holder031.Invoke(StringLookup.Get(9065));
+                    throw new Exception(StringLookup.Get(9065));
             }
         }      
 
@@ -82,7 +82,7 @@ namespace App
                 case Priority.Critical: 
                     return AppStartup.BootstrapperInstance.GetTextById(StringLookup.Get(9145));
                 default:
-                    throw Holder031.Invoke(StringLookup.Get(9182));
+                    throw new Exception(StringLookup.Get(9182));
             }
         }
         
@@ -138,8 +138,8 @@ namespace App
                 this.status = value;
                 if (this.propertyChanged != null)
                 {
-                    Holder055.Invoke(this.propertyChanged, this, OutputHolder.Invoke(StringLookup.Get(9213)));
-                    Holder055.Invoke(this.propertyChanged, this, OutputHolder.Invoke(StringLookup.Get(9236)));
+                    this.propertyChanged(this, new PropertyChangedEventArgs(StringLookup.Get(9213)));
+                    this.propertyChanged(this, new PropertyChangedEventArgs(StringLookup.Get(9236)));
                 }
             }
         }
@@ -153,13 +153,13 @@ namespace App
             {
                 if (this.status == (Priority)ValueLookup.Get(1900))
                 {
-                    return RegistrySlot126.Invoke(Holder047.Invoke());
+                    return new SolidColorBrush(Colors.Red);
                 }
                 if (this.status == default(Priority))
                 {
-                    return RegistrySlot126.Invoke(Holder006.Invoke());
+                    return new SolidColorBrush(Colors.Green);
                 }
-                return RegistrySlot126.Invoke(RegistrySlot074.Invoke((byte)ValueLookup.Get(1904), (byte)ValueLookup.Get(1908), (byte)ValueLookup.Get(1912)));
+                return new SolidColorBrush(Color.FromRgb((byte)ValueLookup.Get(1904), (byte)ValueLookup.Get(1908), (byte)ValueLookup.Get(1912)));
             }
         }
      
@@ -174,7 +174,7 @@ namespace App
             add 
             {
                 #pragma warning disable 420
-                this.propertyChanged = (System.ComponentModel.PropertyChangedEventHandler)RegistrySlot005.Invoke(this.propertyChanged, value);
+                this.propertyChanged = (System.ComponentModel.PropertyChangedEventHandler)Delegate.Combine(this.propertyChanged, value);
                 #pragma warning restore 420
             }
 
@@ -182,7 +182,7 @@ namespace App
             remove 
             {
                 #pragma warning disable 420
-                this.propertyChanged = (System.ComponentModel.PropertyChangedEventHandler)ViewHolder.Invoke(this.propertyChanged, value);
+                this.propertyChanged = (System.ComponentModel.PropertyChangedEventHandler)Delegate.Remove(this.propertyChanged, value);
                 #pragma warning restore 420
             }
         }
