@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -54,7 +55,7 @@ namespace App
             this.InitializeComponent();
 
             LocalizeTexts();
-            _copiedFilePathName = RecordHolder.Call((MainWindow2)Application.Current.MainWindow);
+            _copiedFilePathName = ((MainWindow2)Application.Current.MainWindow).Title;
             _controller = controller;
         }
 
@@ -96,7 +97,7 @@ namespace App
 
         private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (!RegistrySlot081.Invoke(this))
+            if (this.IsVisible)
             {
                 StartStatusTimer();
                 InitializeProgressBars();
@@ -109,7 +110,7 @@ namespace App
         /// </summary>
         private void statusUpdateTimer_Tick(object sender, EventArgs e)
         {
-            if (RegistrySlot051.Call((MainWindow2)Application.Current.MainWindow))
+            if (((MainWindow2)Application.Current.MainWindow).Shutdown)
             {
                 this.folderBar.Visibility = (Visibility)ValueLookup.GetInt32(528);
                 this.folderLabel.Visibility = (Visibility)ValueLookup.GetInt32(532);
@@ -140,7 +141,7 @@ namespace App
                              + _controller.TargetName
                              + StringLookup.Get(3067)
                              + dataText;
-            WrapRouter.Call((MainWindow2)Application.Current.MainWindow, dataText + StringLookup.Get(3072) + _copiedFilePathName);
+            ((MainWindow2)Application.Current.MainWindow).Title = dataText + StringLookup.Get(3072) + _copiedFilePathName;
 
             this.overallLabel.Text = _controller.OverallStatusText;
             if (OverallProgressBarConnecting)
@@ -182,26 +183,26 @@ namespace App
             {
                 statusUpdateTimer.Stop();
                 MainWindow2 mainWindow = (MainWindow2)Application.Current.MainWindow;
-                WrapRouter.Call(mainWindow, _copiedFilePathName);
+                mainWindow.Title = _copiedFilePathName;
 
                 String message;
                 String caption;
                 MessageBoxImage icon;
                 MessageBoxButton buttons;
 
-                if (OverlayHost.Invoke(RegistrySlot083.Call(mainWindow), string.Empty))
+                if (mainWindow.Outputfile != string.Empty)
                 {
                     try
                     {
                         Logger.Write(ValueLookup.GetInt32(640) != 0,
                                            ValueLookup.GetInt32(644) != 0,
                                            ValueLookup.GetInt32(648) != 0,
-                                           RegistrySlot083.Call(mainWindow),
+                                           mainWindow.Outputfile,
                                            _copiedFilePathName);
                     }
                     catch (Exception ex)
                     {
-                        RegistrySlot057.Invoke(StringLookup.Get(3079) + ExceptionFormatter.Call(ex));
+                        Trace.WriteLine(StringLookup.Get(3079) + ex.Message);
                     }
                 }
 
@@ -230,21 +231,21 @@ namespace App
 
                 _controller.Finish();
 
-                if (RegistrySlot072.Call(mainWindow))
+                if (mainWindow.Shutdown)
                 {
-                    SessionHolder.Call(mainWindow);
+                    mainWindow.Close();
                     return;
                 }
-                if (_controller.Succeeded && BufferHolder.Call(mainWindow))
+                if (_controller.Succeeded && mainWindow.AutoClose)
                 {
-                    SessionHolder.Call(mainWindow);
+                    mainWindow.Close();
                     return;
                 }
 
                 MessageBoxResult result = new MessageDialog(Application.Current.MainWindow, message, caption, buttons, icon).Show();
                 if ((int)result == ValueLookup.GetInt32(684))
                 {
-                    SessionHolder.Call(mainWindow);
+                    mainWindow.Close();
                     return;
                 }
 
