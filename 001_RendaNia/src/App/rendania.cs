@@ -20,7 +20,7 @@ namespace App {
 
 		private static string logFileName = string.Empty;
 
-		public static bool isEnabled = ConfigReader.Read(1828) != 0;
+		public static bool HideThreadingExceptions = ConfigReader.Read(1828) != 0;
 
 		public static event ProgressReportHandler EntryAdded {
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -39,7 +39,7 @@ namespace App {
 
 		public static void Dispatch(LogEntry entry) {
 			if (entry != null) {
-				if (isEnabled) {
+				if (HideThreadingExceptions) {
 					if (entry.Message.Contains(ResourceLookup.GetString(33118))) {
 						entry = new LogEntry(entry.Message, entry.DriveName, (LogEntry.EventType) ConfigReader.Read(1784));
 					}

@@ -387,7 +387,7 @@ namespace App
         /// <param name="e"></param>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Logger.isEnabled = !this.Debug;
+            Logger.HideThreadingExceptions = !this.Debug;
             ApplyAutoCloseVisibility();
             if (AppStartup.CurrentOptions.GeneralOptions.AutomaticUpdateCheck)
             {
