@@ -244,32 +244,32 @@ namespace Serial
 
             try
             {
-              lock (m_rxLock)
-              {
-                int iReceivedBytes = m_sp.BytesToRead;
-                if (iReceivedBytes != 0)
+                lock (m_rxLock)
                 {
-                    byte[] received = new byte[iReceivedBytes];
-
-                    int iReadSize = m_sp.Read(received, 0, iReceivedBytes);
-                    m_iReceivedMessage = received;
-
-                    SerialData serialDataType = e.EventType;
-                    switch (serialDataType)
+                    int iReceivedBytes = m_sp.BytesToRead;
+                    if (iReceivedBytes != 0)
                     {
-                        case SerialData.Chars:
-                            break;
-                        case SerialData.Eof:
-                            break;
-                        default:
-                            break;
-                    }
-                    if (DataReceivedEvent != null)			// RAISE EVENT when Port receives Data
-                    {
-                        DataReceivedEvent(this, e);
+                        byte[] received = new byte[iReceivedBytes];
+
+                        int iReadSize = m_sp.Read(received, 0, iReceivedBytes);
+                        m_iReceivedMessage = received;
+
+                        SerialData serialDataType = e.EventType;
+                        switch (serialDataType)
+                        {
+                            case SerialData.Chars:
+                                break;
+                            case SerialData.Eof:
+                                break;
+                            default:
+                                break;
+                        }
+                        if (DataReceivedEvent != null)			// RAISE EVENT when Port receives Data
+                        {
+                            DataReceivedEvent(this, e);
+                        }
                     }
                 }
-              }
 
             }
             catch (Exception ex)
