@@ -119,13 +119,17 @@ namespace SUT.Tests
         }
 
         [Fact]
-        public void DeleteFolderRemovesTheTreeThatMakeDirectoryMade()
+        public void DeleteByTypeAndDeleteFolderRemoveWhatTheyName()
         {
             FileActions files = new FileActions(new ExternalMessageInterface2(m_hmi));
             Assert.True(files.MakeDirectory("/app"));
             Assert.True(files.MakeDirectory("/app/sub"));
             Assert.True(files.SendFile("/app/sub/a.txt", new byte[] { 1, 2, 3 }));
             Assert.True(files.SendFile("/app/b.txt", new byte[] { 4 }));
+            Assert.True(files.SendFile("/app/c.log", new byte[] { 5 }));
+            Assert.True(files.DeleteFile("/app/*.log"));
+            Assert.False(File.Exists(Path.Combine(m_folder, "app", "c.log")));
+            Assert.True(File.Exists(Path.Combine(m_folder, "app", "b.txt")));
             Assert.True(files.DeleteFolder("/app"));
             Assert.False(Directory.Exists(Path.Combine(m_folder, "app")));
         }

@@ -24,7 +24,7 @@ namespace EMI
             LogDebugInfo("Deleting file " + path + ".");
             if (path.Contains("*"))
             {//delete a defined type of files
-                if (ClearFolder(path.Remove(path.LastIndexOf('*')), true))
+                if (ClearFolder(path.Remove(path.LastIndexOf('*')), true, path.Substring(path.LastIndexOf('*') + 1)))
                     return true;
             }
             else
@@ -164,7 +164,7 @@ namespace EMI
         }
 
         #region Private functions
-        bool ClearFolder(string folderPath, bool clearOnlyFiles)
+        bool ClearFolder(string folderPath, bool clearOnlyFiles, string fileEnding = "")
         {
 
             List<string> dirList = null;
@@ -188,8 +188,8 @@ namespace EMI
                             return false;
                     }
                 }
-                else
-                {//is a file, delete it.
+                else if (entryName.EndsWith(fileEnding))
+                {//is a file (of the type asked for), delete it.
                     if (false == DeleteFile(Path.Combine(folderPath, entryName).Replace("\\", "/")))
                         return false;
                 }
