@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -132,6 +133,37 @@ namespace SUT.Tests
             Assert.True(File.Exists(Path.Combine(m_folder, "app", "b.txt")));
             Assert.True(files.DeleteFolder("/app"));
             Assert.False(Directory.Exists(Path.Combine(m_folder, "app")));
+        }
+
+        // A link that keeps the data of the last IO write (after slot, table, command, entry) and answers reads with it
+        private class IOTableLink : ICommunication
+        {
+            private byte[] m_value = new byte[0];
+
+            public int SendReceive(int MsgObject, IProtocolMessage outMessage, IProtocolMessage inMessage, int waittimeInMs)
+            {
+                inMessage.DataField = new byte[] { 0 }.Concat(m_value).ToArray();
+                return (int)SendReceiveResults.Success;
+            }
+
+            public int SendWriteWithResponse(int MsgObject, IProtocolMessage outMessage, IProtocolMessage inMessage, int waittimeInMs)
+            {
+                m_value = outMessage.DataField.Skip(4).ToArray();
+                inMessage.DataField = new byte[] { 0 };
+                return (int)SendReceiveResults.Success;
+            }
+
+            public int SendWrite(int MsgObject, IProtocolMessage outMessage) { return (int)SendReceiveResults.Success; }
+        }
+
+        [Fact]
+        public void IOValueReadsBackAsWritten()
+        {
+            ExternalMessageInterface2 emi = new ExternalMessageInterface2(new IOTableLink());
+            int data;
+            Assert.True(emi.WriteIOValue(E_SlotNum.SLOT_A, E_IOTableNum.INPUT_ANALOG_MODE, 2, 3));
+            Assert.True(emi.ReadIOValue(E_SlotNum.SLOT_A, E_IOTableNum.INPUT_ANALOG_MODE, 2, out data));
+            Assert.Equal(3, data);
         }
 
         [Fact]

@@ -350,7 +350,7 @@ namespace EMI
                         data = (readData[0] << 8) + readData[1];
                         break;
                     case E_IOTableNum.INPUT_ANALOG_MODE:
-                        data = (readData[0] << 8) + readData[1];
+                        data = readData[0];
                         break;
                     default:
                         return false;
