@@ -264,6 +264,7 @@ namespace App
         {
             try
             {
+                subKeyName += "_pinned";//a key of its own: the recent list has file1, file2 ... too
                 if (subKeyName.Contains("_x32"))
                 {
                     subKeyName += "_x64";
