@@ -191,7 +191,8 @@ namespace App
             textBoxStyle.Triggers.Add(textBoxTriggerNotVisible);
 
             EditBox = new TextBox();
-            EditBox.Width = m_MaximumCharCount;
+            EditBox.Width = m_MaximumCharCount * FontSize;
+            EditBox.MaxLength = m_MaximumCharCount;
             EditBox.Style = textBoxStyle;
             EditBox.PreviewKeyDown += TextBox_PreviewKeyDown;
             EditBox.LostFocus += TextBox_LostFocus;
@@ -224,7 +225,7 @@ namespace App
 
             ChoiceBox = new ComboBox();
 
-            ChoiceBox.Width = m_MaximumCharCount;
+            ChoiceBox.Width = m_MaximumCharCount * FontSize;
             ChoiceBox.Style = comboBoxStyle;
             ChoiceBox.PreviewKeyDown += TheComboBox_PreviewKeyDown;
             ChoiceBox.SelectionChanged += TheComboBox_SelectionChanged;
